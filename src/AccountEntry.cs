@@ -1,0 +1,204 @@
+using System;
+using System.ComponentModel;
+using System.Xml.Serialization;
+
+namespace App.Signing
+{
+    public sealed partial class AccountEntry : INotifyPropertyChanged
+    {
+        private bool isSelected;
+        private int identifier;
+        private string description;
+        private string account;
+        private string name1;
+        private string name2;
+        private string name3;
+        private string name4;
+        private DateTime modifiedAt;
+        private string modifiedBy;
+        private PropertyChangedEventHandler propertyChanged;
+        /// <summary>
+        /// Parameterless construction runs the partial-class initializer so a new entry starts from
+        /// its defaults.
+        /// </summary>
+        public AccountEntry()
+        {
+            abu();
+        }
+        /// <summary>
+        /// Builds an entry from serialized text; a failed parse resets it to the defaults.
+        /// </summary>
+        public AccountEntry(string text)
+        {
+            if (!clt(text)) { abu(); }
+        }
+        public int id
+        {
+            get { return identifier; }
+            set { identifier = value; }
+        }
+        public string opis
+        {
+            get { return description; }
+            set { description = value; }
+        }
+        public string rachunek
+        {
+            get { return account; }
+            set { account = value; }
+        }
+        public string Name1
+        {
+            get { return name1; }
+            set { name1 = value; }
+        }
+        public string Name2
+        {
+            get { return name2; }
+            set { name2 = value; }
+        }
+        public string Name3
+        {
+            get { return name3; }
+            set { name3 = value; }
+        }
+        public string Name4
+        {
+            get { return name4; }
+            set { name4 = value; }
+        }
+        public DateTime dataModyfikacji
+        {
+            get { return modifiedAt; }
+            set { modifiedAt = value; }
+        }
+        public string ktoModyfikowal
+        {
+            get { return modifiedBy; }
+            set { modifiedBy = value; }
+        }
+        /// <summary>
+        /// Read-only text built on each read from the modification date and the modifying user.
+        /// </summary>
+        public string modyfikacja
+        {
+            get
+            {
+                string text = "";
+                // The date and user are shown only when the user string is longer than the
+                // threshold from the key table; otherwise a fixed resource text is returned.
+                if (InstanceHolder239.bgr(op.brg(this)) > ResourceKeys.aat(1644))
+                {
+                    DateTime modified = InstanceHolder229.bfu(this);
+                    // The formatted date, a separator from the helper and the user name are
+                    // concatenated in that order.
+                    text = InstanceHolder017.anw(InstanceHolder042.aqc(ref modified, ResourceStore.abd(14932)), InstanceHolder050.aqu(), op.brg(this));
+                }
+                else
+                {
+                    text = ResourceStore.abd(14961);
+                }
+                return text;
+            }
+        }
+        /// <summary>
+        /// Read-only display name assembled from the four name fields.
+        /// </summary>
+        public string nazwa
+        {
+            get
+            {
+                string text = "";
+                // The first pair of names is joined with a resource separator when either part is
+                // longer than its threshold, so one empty part still gives a name.
+                if (InstanceHolder239.bgr(si.caa(this)) > ResourceKeys.aat(1648) || InstanceHolder239.bgr(InstanceHolder004.ams(this)) > ResourceKeys.aat(1652))
+                {
+                    text = InstanceHolder017.anw(si.caa(this), ResourceStore.abd(563), InstanceHolder004.ams(this));
+                }
+                // The second pair is appended on a new segment only when either part is long
+                // enough; when neither first-pair part is, the result starts from an empty string.
+                if (InstanceHolder239.bgr(mv.bni(this)) > ResourceKeys.aat(1656) || InstanceHolder239.bgr(InstanceHolder064.arx(this)) > ResourceKeys.aat(1660))
+                {
+                    string[] parts = ri.bxu(ResourceKeys.aat(1664));
+                    parts[ResourceKeys.aat(1668)] = text;
+                    parts[ResourceKeys.aat(1672)] = InstanceHolder050.aqu();
+                    parts[ResourceKeys.aat(1676)] = mv.bni(this);
+                    parts[ResourceKeys.aat(1680)] = ResourceStore.abd(563);
+                    parts[ResourceKeys.aat(1684)] = InstanceHolder064.arx(this);
+                    text = InstanceHolder147.aza(parts);
+                }
+                // The result is empty when all four name parts are at or below their thresholds.
+                return text;
+            }
+        }
+        /// <summary>
+        /// Selection raises a change notification so bound lists refresh when the entry is ticked.
+        /// </summary>
+        public bool czyZaznaczony
+        {
+            get { return isSelected; }
+            set { isSelected = value; abu(ResourceStore.abd(14346)); }
+        }
+        /// <summary>
+        /// The handler list is updated lock-free: combine against a snapshot and retry with
+        /// compare-exchange until no other thread changed it in between.
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add
+            {
+                PropertyChangedEventHandler current = propertyChanged;
+                PropertyChangedEventHandler previous;
+                do
+                {
+                    previous = current;
+                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)InstanceHolder095.auq(previous, value);
+                    current = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, combined, previous);
+                }
+                while ((object)current != (object)previous);
+            }
+            remove
+            {
+                PropertyChangedEventHandler current = propertyChanged;
+                PropertyChangedEventHandler previous;
+                do
+                {
+                    previous = current;
+                    PropertyChangedEventHandler reduced = (PropertyChangedEventHandler)no.bpb(previous, value);
+                    current = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, reduced, previous);
+                }
+                while ((object)current != (object)previous);
+            }
+        }
+        /// <summary>
+        /// Single-level summary of identifier, description, account, four names, modification date
+        /// and modifying user.
+        /// </summary>
+        public override string ToString()
+        {
+            string[] parts = ri.bxu(ResourceKeys.aat(1752));
+            parts[ResourceKeys.aat(1756)] = ResourceStore.abd(14534);
+            int index = ResourceKeys.aat(1760);
+            int number = InstanceHolder094.auo(this);
+            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1764)] = ResourceStore.abd(15029);
+            parts[ResourceKeys.aat(1768)] = rp.bym(this);
+            parts[ResourceKeys.aat(1772)] = ResourceStore.abd(15044);
+            parts[ResourceKeys.aat(1776)] = si.caa(this);
+            parts[ResourceKeys.aat(1780)] = ResourceStore.abd(15063);
+            parts[ResourceKeys.aat(1784)] = InstanceHolder004.ams(this);
+            parts[ResourceKeys.aat(1788)] = ResourceStore.abd(15082);
+            parts[ResourceKeys.aat(1792)] = mv.bni(this);
+            parts[ResourceKeys.aat(1796)] = ResourceStore.abd(15101);
+            parts[ResourceKeys.aat(1800)] = InstanceHolder064.arx(this);
+            index = ResourceKeys.aat(1804);
+            DateTime modified = InstanceHolder229.bfu(this);
+            // The date uses the same resource format pattern as the transfer document summary.
+            parts[index] = InstanceHolder042.aqc(ref modified, ResourceStore.abd(12086));
+            parts[ResourceKeys.aat(1808)] = ResourceStore.abd(15120);
+            parts[ResourceKeys.aat(1812)] = op.brg(this);
+            string ret = InstanceHolder147.aza(parts);
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System.Security.Cryptography.X509Certificates;
+
+namespace App.Signing
+{
+    public sealed partial class CertificateInfo
+    {
+        private X509Certificate2 certificate;
+        private string serialNumber;
+        private string secondarySerialNumber;
+        private bool isForeign;
+        /// <summary>
+        /// Parameterless construction runs the partial-class initializer so a new instance starts
+        /// from its defaults.
+        /// </summary>
+        public CertificateInfo()
+        {
+            abb();
+        }
+        /// <summary>
+        /// Sets each value through helper calls rather than the fields, in this order: certificate
+        /// reset, serial number, secondary serial number, then the foreign flag.
+        /// </summary>
+        public CertificateInfo(string serialNumber, string secondarySerialNumber, bool isForeign)
+        {
+            // The certificate is set from a shared static value first, so an instance built this
+            // way starts without its own certificate object.
+            InstanceHolder112.awg(this, tr.cca);
+            InstanceHolder202.bdr(this, serialNumber);
+            InstanceHolder037.aps(this, secondarySerialNumber);
+            InstanceHolder142.ayq(this, isForeign);
+        }
+        public X509Certificate2 Certificate
+        {
+            get { return certificate; }
+            set { certificate = value; }
+        }
+        public string SerialNumber
+        {
+            get { return serialNumber; }
+            set { serialNumber = value; }
+        }
+        public string SecondarySerialNumber
+        {
+            get { return secondarySerialNumber; }
+            set { secondarySerialNumber = value; }
+        }
+        public bool IsForeign
+        {
+            get { return isForeign; }
+            set { isForeign = value; }
+        }
+    }
+}

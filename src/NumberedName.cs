@@ -1,0 +1,20 @@
+namespace App.Signing
+{
+    /// <summary>
+    /// Pairs a number with a cleaned-up name and label.
+    /// </summary>
+    public sealed class NumberedName
+    {
+        public int number;
+        public string name;
+        public string label;
+        public NumberedName(int number, string name, string label)
+        {
+            this.number = number;
+            // The name passes through a replacement using a separator from the resource store,
+            // with an empty string as the replacement, before the final conversion.
+            this.name = InstanceHolder074.asu(nf.bof(name, ResourceStore.abd(563), ""));
+            this.label = InstanceHolder074.asu(label);
+        }
+    }
+}

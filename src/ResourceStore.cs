@@ -1,0 +1,28 @@
+using System;
+namespace App.Signing
+{
+    /// <summary>
+    /// Like the key table, reads a separate embedded resource once and keeps its bytes for string
+    /// lookups.
+    /// </summary>
+    internal sealed class ResourceStore
+    {
+        internal readonly static byte[] resourceBytes;
+        static ResourceStore()
+        {
+            if (resourceBytes == null)
+            {
+                // The Base64 text decodes to the manifest resource name; it differs from the key
+                // table name, so each class reads its own resource.
+                string tmp = "blBvZHBpcyQ=";
+                byte[] bytes = Convert.FromBase64String(tmp);
+                tmp = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+                var stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(tmp);
+                resourceBytes = SharedState.acb(97L, stream);
+            }
+        }
+        public ResourceStore()
+        {
+        }
+    }
+}

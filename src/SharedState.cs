@@ -1,0 +1,35 @@
+using System.IO;
+using System.IO.Compression;
+
+namespace App.Signing
+{
+    /// <summary>
+    /// Holds process-wide state set up once in the static constructor.
+    /// </summary>
+    internal sealed class SharedState
+    {
+        private static readonly object lockObject;
+        private static readonly int maxValue;
+        private static readonly int minValue;
+        private static readonly MemoryStream primaryStream;
+        private static readonly MemoryStream secondaryStream;
+        private static readonly byte marker;
+
+        static SharedState()
+        {
+            // Both streams are first set from a shared static value and then replaced right after,
+            // so only the later assignments take effect.
+            primaryStream = sx.cbb;
+            secondaryStream = sx.cbb;
+            maxValue = int.MaxValue;
+            minValue = int.MinValue;
+            primaryStream = InstanceHolder016.anu(0);
+            secondaryStream = InstanceHolder016.anu(0);
+            // The lock object comes from a helper call and is created after the streams.
+            lockObject = nh.boj();
+        }
+        public SharedState()
+        {
+        }
+    }
+}

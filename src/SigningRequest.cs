@@ -1,0 +1,117 @@
+namespace App.Signing
+{
+    public sealed partial class SigningRequest
+    {
+        private string description;
+        private int identifier;
+        private bool closed;
+        private int toSignCount;
+        private string amount;
+        private int partiallySignedCount;
+        private string date;
+        private bool confirmed;
+        /// <summary>
+        /// Parameterless construction runs the partial-class initializer so a new request starts
+        /// from its defaults.
+        /// </summary>
+        public SigningRequest()
+        {
+            zh();
+        }
+        /// <summary>
+        /// Builds a request from serialized text; if parsing fails, the object falls back to the
+        /// same defaults as the parameterless constructor.
+        /// </summary>
+        public SigningRequest(string text)
+        {
+            // The fallback runs only when parsing reports failure, so a successful parse is never
+            // overwritten by defaults.
+            if (!zh(text)) { zh(); }
+        }
+        public string opis
+        {
+            get { return description; }
+            set { description = value; }
+        }
+        public int id
+        {
+            get { return identifier; }
+            set { identifier = value; }
+        }
+        public bool zamknieta
+        {
+            get { return closed; }
+            set { closed = value; }
+        }
+        public int ileP_doPodpisu
+        {
+            get { return toSignCount; }
+            set { toSignCount = value; }
+        }
+        public string kwota
+        {
+            get { return amount; }
+            set { amount = value; }
+        }
+        public int ileP_CzesciowoPodpisanych
+        {
+            get { return partiallySignedCount; }
+            set { partiallySignedCount = value; }
+        }
+        public string data
+        {
+            get { return date; }
+            set { date = value; }
+        }
+        public bool pewna
+        {
+            get { return confirmed; }
+            set { confirmed = value; }
+        }
+        /// <summary>
+        /// Builds a two-level summary: the inner array of labels and values is joined first, then
+        /// placed as the first slot of an outer array that adds more fields.
+        /// </summary>
+        public override string ToString()
+        {
+            // Array sizes and slot positions come from the embedded key table, so labels and
+            // values must stay at the indexes it yields.
+            string[] parts = ri.bxu(ResourceKeys.aat(1056));
+            parts[ResourceKeys.aat(1060)] = ResourceStore.abd(14156);
+            parts[ResourceKeys.aat(1064)] = InstanceHolder005.amx(this);
+            parts[ResourceKeys.aat(1068)] = ResourceStore.abd(14167);
+            int index = ResourceKeys.aat(1072);
+            int number = mw.bnn(this);
+            // The count is passed by reference to the formatter, so it is copied into a local
+            // first rather than read through the property.
+            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1076)] = ResourceStore.abd(14178);
+            index = ResourceKeys.aat(1080);
+            bool flag = InstanceHolder065.asc(this);
+            parts[index] = rq.byo(ref flag);
+            parts[ResourceKeys.aat(1084)] = ResourceStore.abd(14203);
+            index = ResourceKeys.aat(1088);
+            number = InstanceHolder230.bfz(this);
+            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1092)] = ResourceStore.abd(14238);
+            parts[ResourceKeys.aat(1096)] = oq.brl(this);
+            parts[ResourceKeys.aat(1100)] = ResourceStore.abd(14255);
+            index = ResourceKeys.aat(1104);
+            number = ub.ccw(this);
+            parts[index] = InstanceHolder179.bbt(ref number);
+            // The inner summary must be complete here because the outer array only receives the
+            // joined string.
+            string ret = InstanceHolder147.aza(parts);
+            string[] outer = ri.bxu(ResourceKeys.aat(1108));
+            outer[ResourceKeys.aat(1112)] = ret;
+            outer[ResourceKeys.aat(1116)] = ResourceStore.abd(14312);
+            outer[ResourceKeys.aat(1120)] = InstanceHolder260.bin(this);
+            outer[ResourceKeys.aat(1124)] = ResourceStore.abd(14329);
+            index = ResourceKeys.aat(1128);
+            flag = InstanceHolder170.bbb(this);
+            outer[index] = rq.byo(ref flag);
+            ret = InstanceHolder147.aza(outer);
+            return ret;
+        }
+    }
+}
