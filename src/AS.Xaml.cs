@@ -20,7 +20,7 @@ namespace App.Signing
         {
             InitializeComponent();
 
-            StatusText.Text = SignerApp.CurrentProfile.FirstName + " " + SignerApp.CurrentProfile.LastName;
+            StatusText.Text = SignerApp.CurrentProfile.UserName;
 
             GroupsGrid.ItemsSource = prCollection;
         }
@@ -141,29 +141,29 @@ namespace App.Signing
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (completeEvent.ID == 1)
+                if (completeEvent.Outcome == 1)
                 {
                     MessageBoxResult result = ModernDialog.ShowMessage("Weryfikacja sesji, zakończona z wynikiem: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz sparsowana: Weryfikacja sesji, zakończona z wynikiem: nr :" + SignerApp.SessionErrorNumber + " opis: " + completeEvent.Description);
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (completeEvent.ID != 0)
+                if (completeEvent.Outcome != 0)
                 {
-                    int errStatus1 = completeEvent.ID;
+                    int errStatus1 = completeEvent.Outcome;
                     MessageBoxResult result = ModernDialog.ShowMessage(errStatus1 + " opis: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
-                    AppConfig.Log("Odpowiedz sparsowana: Wystąpił błąd WS: nr :" + completeEvent.ID + " opis: " + completeEvent.Description);
+                    AppConfig.Log("Odpowiedz sparsowana: Wystąpił błąd WS: nr :" + completeEvent.Outcome + " opis: " + completeEvent.Description);
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (completeEvent.txtPodpisanegoObocjieta == null)
+                if (completeEvent.Answer == null)
                 {
                     MessageBoxResult result = ModernDialog.ShowMessage("Serwis nie zwrócił danych.", SignerApp.txtKomunikat, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz nie zawiera żadnych danych.");
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (string.IsNullOrEmpty(completeEvent.sesja))
+                if (string.IsNullOrEmpty(completeEvent.SecondSignature))
                 {
                     AppConfig.Log("Odpowiedz nie zawiera sesji.");
                     SignerApp.SignOut(true);
@@ -171,14 +171,14 @@ namespace App.Signing
                 }
                 // The session is stored only after every check has passed. It is stored before
                 // parsing, so a payload that later fails to parse still renews the session.
-                SignerApp.m_sesja = completeEvent.sesja;
-                if (string.IsNullOrEmpty(completeEvent.txtPodpisanegoObocjieta))
+                SignerApp.m_sesja = completeEvent.SecondSignature;
+                if (string.IsNullOrEmpty(completeEvent.Answer))
                 {
                     AppConfig.Log("Odpowiedz zwrócona przez serwis: ");
                 }
                 else
                 {
-                    string napis = completeEvent.txtPodpisanegoObocjieta;
+                    string napis = completeEvent.Answer;
                     try
                     {
                         if (napis.Length > 0)

@@ -32,8 +32,8 @@ namespace App.Signing
         {
             InitializeComponent();
 
-            StatusText.Text = SignerApp.CurrentProfile.FirstName + " " + SignerApp.CurrentProfile.LastName;
-            GroupNameText.Text = SignerApp.m_zaznaczonaGrupaKontrah.Name;
+            StatusText.Text = SignerApp.CurrentProfile.UserName;
+            GroupNameText.Text = SignerApp.m_zaznaczonaGrupaKontrah.nazwa;
             cryptoApi = new CryptoApi();
             prCollection = new ObservableCollection<AccountEntry>();
 
@@ -133,24 +133,24 @@ namespace App.Signing
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (completeEvent.ID == 1)
+                if (completeEvent.Outcome == 1)
                 {
                     MessageBoxResult result = ModernDialog.ShowMessage("Weryfikacja sesji, zakończona z wynikiem: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz sparsowana: Weryfikacja sesji, zakończona z wynikiem: nr :" + SignerApp.SessionErrorNumber + " opis: " + completeEvent.Description);
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (completeEvent.ID != 0)
+                if (completeEvent.Outcome != 0)
                 {
-                    int errStatus1 = completeEvent.ID;
+                    int errStatus1 = completeEvent.Outcome;
                     MessageBoxResult result = ModernDialog.ShowMessage(errStatus1 + " opis: " + completeEvent.Description, SignerApp.txtBladSerwisu,
                                             MessageBoxButton.OK);
-                    AppConfig.Log("Operacja zakończona błędem: nr :" + completeEvent.ID + " opis: " + completeEvent.Description);
+                    AppConfig.Log("Operacja zakończona błędem: nr :" + completeEvent.Outcome + " opis: " + completeEvent.Description);
                     SignerApp.SignOut(true);
                     return;
                 }
 
-                if (completeEvent.txtPodpisanegoObocjieta == null)
+                if (completeEvent.Answer == null)
                 {
                     MessageBoxResult result = ModernDialog.ShowMessage("Serwis nie zwrócił danych.", SignerApp.txtKomunikat,
                         MessageBoxButton.OK);
@@ -158,22 +158,22 @@ namespace App.Signing
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (string.IsNullOrEmpty(completeEvent.sesja))
+                if (string.IsNullOrEmpty(completeEvent.SecondSignature))
                 {
                     AppConfig.Log("Odpowiedz nie zawiera sesji.");
                     SignerApp.SignOut(true);
                     return;
                 }
                
-                SignerApp.m_sesja = completeEvent.sesja;
+                SignerApp.m_sesja = completeEvent.SecondSignature;
 
-                if (string.IsNullOrEmpty(completeEvent.txtPodpisanegoObocjieta))
+                if (string.IsNullOrEmpty(completeEvent.Answer))
                 {
                     AppConfig.Log("Odpowiedz zwrócona przez serwis: ");
                 }
                 else
                 {
-                    string napis = completeEvent.txtPodpisanegoObocjieta;
+                    string napis = completeEvent.Answer;
                     try
                     {
                         if (napis.Length > 0)
@@ -224,7 +224,7 @@ namespace App.Signing
             programaticCheck = true;
             foreach (AccountEntry element in ContractorsView)
             {
-                element.Wskazany = true;
+                element.czyZaznaczony = true;
             }
             programaticCheck = false;
             zaznaczPodpisz();
@@ -262,7 +262,7 @@ namespace App.Signing
             SelectAllCheckBox.IsChecked = false;
             foreach (AccountEntry element in prCollection)
             {
-                element.Wskazany = false;
+                element.czyZaznaczony = false;
             }
             programaticCheck = false;
             zaznaczPodpisz();
@@ -284,12 +284,12 @@ namespace App.Signing
             foreach (AccountEntry element in prCollection)
             {
 
-                if (element.Wskazany)
+                if (element.czyZaznaczony)
                 {
 
                     if (zaznKnt != "")
                         zaznKnt += ",";
-                    zaznKnt += element.conId.ToString();
+                    zaznKnt += element.id.ToString();
 
                     grKnt += element.GetGroupIdEntry();
                     iloscZazn += 1;
@@ -387,7 +387,7 @@ namespace App.Signing
 
             foreach (AccountEntry element in ContractorsView)
             {
-                if (element.Wskazany == true)
+                if (element.czyZaznaczony == true)
                 {
                     ileZaznaczonych += 1;
                 }
@@ -406,7 +406,7 @@ namespace App.Signing
             LoadingRing.Visibility = Visibility.Collapsed;
             StatePanel.Visibility = Visibility.Visible;
             ContractorsPanel.Visibility = Visibility.Visible;
-            GroupNameText.Text = SignerApp.m_zaznaczonaGrupaKontrah.Name;
+            GroupNameText.Text = SignerApp.m_zaznaczonaGrupaKontrah.nazwa;
             if (ContractorsView.IsEmpty)
             {
                 ContractorsGrid.Visibility = Visibility.Collapsed;

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Xml.Serialization;
 
 namespace App.Signing
@@ -23,14 +24,14 @@ namespace App.Signing
         /// </summary>
         public AccountEntry()
         {
-            abu();
+            Clear();
         }
         /// <summary>
         /// Builds an entry from serialized text; a failed parse resets it to the defaults.
         /// </summary>
         public AccountEntry(string text)
         {
-            if (!clt(text)) { abu(); }
+            if (!InitKontrah(text)) { Clear(); }
         }
         public int id
         {
@@ -199,6 +200,65 @@ namespace App.Signing
             parts[ResourceKeys.aat(1812)] = op.brg(this);
             string ret = InstanceHolder147.aza(parts);
             return ret;
+        }
+        /// <summary>
+        /// Resets every data field to its default: empty strings, zero id, no selection and
+        /// DateTime.MinValue as the modification date.
+        /// </summary>
+        public void Clear()
+        {
+            isSelected = false;
+            identifier = 0;
+            description = account = name1 = name2 = name3 = name4 = modifiedBy = "";
+            modifiedAt = DateTime.MinValue;
+        }
+        /// <summary>
+        /// Parses one entry of the service's reply: 9 fields separated by '|' in property order,
+        /// id|opis|rachunek|Name1|Name2|Name3|Name4|dataModyfikacji|ktoModyfikowal, with an
+        /// invariant-culture id and a yyyy-MM-dd date. The pages split the reply on '&lt;' themselves,
+        /// so that separator never occurs inside an entry. Example:
+        /// 7|Czynsz|11222233334444555566667777|Jan|Kowalski|ul. Polna 1|Warszawa|2024-05-19|jan
+        /// On a wrong field count or a failed conversion the entry is reset and false returned.
+        /// </summary>
+        public bool InitKontrah(string wpis)
+        {
+            Clear();
+            try
+            {
+                string[] p = wpis.Split('|');
+                if (p.Length == 9)
+                {
+                    identifier = int.Parse(p[0], CultureInfo.InvariantCulture);
+                    description = p[1];
+                    account = p[2];
+                    name1 = p[3];
+                    name2 = p[4];
+                    name3 = p[5];
+                    name4 = p[6];
+                    modifiedAt = DateTime.ParseExact(p[7], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    modifiedBy = p[8];
+                    return true;
+                }
+            }
+            catch
+            {
+            }
+            Clear();
+            return false;
+        }
+        /// <summary>
+        /// Raises PropertyChanged for the named property.
+        /// </summary>
+        private void abu(string nazwa)
+        {
+            propertyChanged?.Invoke(this, new PropertyChangedEventArgs(nazwa));
+        }
+        /// <summary>
+        /// The entry a contractor adds to the signed text: "id:rachunek;".
+        /// </summary>
+        public string GetGroupIdEntry()
+        {
+            return id + ":" + rachunek + ";";
         }
     }
 }

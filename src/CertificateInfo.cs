@@ -14,7 +14,7 @@ namespace App.Signing
         /// </summary>
         public CertificateInfo()
         {
-            abb();
+            Clear();
         }
         /// <summary>
         /// Sets each value through helper calls rather than the fields, in this order: certificate
@@ -48,6 +48,19 @@ namespace App.Signing
         {
             get { return isForeign; }
             set { isForeign = value; }
+        }
+        public string sThumbprint
+        {
+            get { return certificate.Thumbprint; }
+        }
+        /// <summary>
+        /// Resets to no certificate, empty serial numbers and not foreign.
+        /// </summary>
+        public void Clear()
+        {
+            certificate = null;
+            serialNumber = secondarySerialNumber = "";
+            isForeign = false;
         }
     }
 }

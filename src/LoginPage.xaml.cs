@@ -79,7 +79,7 @@ namespace App.Signing
         private void btn_Dalej_Click(object sender, RoutedEventArgs e)
         {
             // Reloads the profile before either step runs.
-            SignerApp.CurrentProfile.Odswiez();
+            SignerApp.CurrentProfile.Clear();
             this.Dalej();
         }
 
@@ -148,17 +148,17 @@ namespace App.Signing
                     return;
                 }
 
-                // Profile string format is login|cID|dane|opis, because podpis already joins dane
-                // and opis.
-                profil = new nPodpis.Profil(loginBox.Text + "|" + cID + "|" + podpis);
-                SignerApp.Config.Profiles.Add(profil);
-                bool cos = crypto.Refresh();
-                AppConfig.LogInfo("Profil " + profil.nazwa + "," + profil.identyfikator + " udid=" + SignerApp.m_udid + "|" + cID);
+                // Profile string format is login/cID/dane/opis, the '/' form Profil reads, because
+                // podpis already joins dane and opis.
+                profil = new nPodpis.Profil(loginBox.Text + "/" + cID + "/" + podpis);
+                SignerApp.Config.profile.Add(profil);
+                bool cos = crypto.zapiszCfg();
+                AppConfig.LogInfo("Profil " + profil.Name + "," + profil.Uid + " udid=" + SignerApp.m_udid + "|" + cID);
 
                 b = new BBCodeBlock();
                 try
                 {
-                    b.LinkNavigator.Navigate(new Uri("/Page.xaml", UriKind.Relative), this, NavigationHelper.FrameSelf);
+                    b.LinkNavigator.Navigate(new Uri("/Przegladaj.xaml", UriKind.Relative), this, NavigationHelper.FrameSelf);
                 }
                 catch (Exception) { }
 
@@ -207,7 +207,7 @@ namespace App.Signing
 
         /// <summary>
         /// Step 2 registers the request data as a certificate, signs hash with the selected
-        /// certificate, then sends serial|signature|password digest with mode 2. Returns dane|opis
+        /// certificate, then sends serial|signature|password digest with mode 2. Returns dane/opis
         /// and throws on any failure.
         /// </summary>
         private String PodpiszWniosek(String wniosek)
@@ -219,20 +219,20 @@ namespace App.Signing
             string returnValue = "";
             string podpis = "";
 
-            SignerApp.CurrentProfile.DodajCertyfikat(wniosek);
+            SignerApp.CurrentProfile.zaladujListeCertow(wniosek);
             CertificateInfo cert = crypto.SelectCertificate(SignerApp.CurrentProfile.tListaCertow);
             if (cert == null)
             {
                 throw new Exception(WPF.Txt("Blad_zly_certyfikat"));
             }
             podpis = crypto.SignText(cert, hash);
-            SignerApp.CurrentProfile.tCertOK.Wyczysc();
+            SignerApp.CurrentProfile.tCertOK.Clear();
             if (podpis.Equals(""))
             {
                 throw new Exception("Nie udało się podpisać wniosku.");
             }
             string zapytanie = cert.SerialNumber;
-            SignerApp.CurrentProfile.Odswiez();
+            SignerApp.CurrentProfile.Clear();
             // Only the Base64 form of the SHA-256 of the UTF-8 password is sent. Its 32 bytes
             // always encode to 44 characters.
             string haslo = Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(passwordBox.Password)));
@@ -260,7 +260,7 @@ namespace App.Signing
                 throw new Exception(opis + " (" + wynik + ")");
             }
 
-            returnValue = dane + "|" + opis;
+            returnValue = dane + "/" + opis;
             return returnValue;
         }
     }

@@ -39,7 +39,7 @@ namespace App.Signing
         {
             Debug.WriteLine("OrdersPage()");
             this.InitializeComponent();
-            statusText.Text = SignerApp.CurrentProfile.nazwa + " " + SignerApp.CurrentProfile.identyfikator;
+            statusText.Text = SignerApp.CurrentProfile.Name + " " + SignerApp.CurrentProfile.Uid;
             // Drops any earlier selection. btn_szczegoly_Click stores a new one before it
             // navigates.
             SignerApp.m_zaznaczonaGrupa.Wyczysc();
@@ -49,7 +49,7 @@ namespace App.Signing
         public void OnNavigatedTo(NavigationEventArgs e)
         {
             Debug.WriteLine("OrdersPage.OnNavigatedTo");
-            statusText.Text = SignerApp.CurrentProfile.nazwa + " " + SignerApp.CurrentProfile.identyfikator;
+            statusText.Text = SignerApp.CurrentProfile.Name + " " + SignerApp.CurrentProfile.Uid;
             // Every arrival on the page reloads the data. The return value of Odswiez carries no
             // information.
             bool cos = Odswiez();
@@ -114,7 +114,7 @@ namespace App.Signing
                 BBCodeBlock b = new BBCodeBlock();
                 try
                 {
-                    b.LinkNavigator.Navigate(new Uri("/Page8.xaml", UriKind.Relative), this, NavigationHelper.FrameSelf);
+                    b.LinkNavigator.Navigate(new Uri("/Views/XAS.xaml", UriKind.Relative), this, NavigationHelper.FrameSelf);
                 }
                 catch (Exception ex1)
                 {
@@ -188,7 +188,7 @@ namespace App.Signing
             string suffix = SignerApp.CurrentProfile.czyFirma ? "firmowego" : "osobistego";
             // Example: a personal profile with numerKlienta 12345 gives "osobistego;12345;",
             // trailing separator included.
-            string req = suffix + ";" + SignerApp.CurrentProfile.numerKlienta.ToString() + ";";
+            string req = suffix + ";" + SignerApp.CurrentProfile.UserId.ToString() + ";";
 
             // If the call cannot be started, pusty_kod restores the idle view here. Otherwise the
             // callback does it.
@@ -224,33 +224,33 @@ namespace App.Signing
                     SignerApp.SignOut(false);
                     return;
                 }
-                else if (completeEvent.Result.wynik == -1)
+                else if (completeEvent.Outcome == -1)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(WPF.TextASERROR() + " " + completeEvent.Result.status, WPF.TextSTOP(), MessageBoxButton.OK);
-                    AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp " + WPF.TextASERROR() + " " + completeEvent.Result.status);
+                    MessageBoxResult result = ModernDialog.ShowMessage(WPF.TextASERROR() + " " + completeEvent.Answer, WPF.TextSTOP(), MessageBoxButton.OK);
+                    AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp " + WPF.TextASERROR() + " " + completeEvent.Answer);
 
                     SignerApp.SignOut(false);
                     return;
                 }
-                else if (completeEvent.Result.wynik != 0)
+                else if (completeEvent.Outcome != 0)
                 {
-                    int wynik = completeEvent.Result.wynik;
-                    MessageBoxResult result = ModernDialog.ShowMessage(wynik.ToString() + " " + completeEvent.Result.status, WPF.TextSTOP(), MessageBoxButton.OK);
-                    AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp " + wynik.ToString() + " " + completeEvent.Result.status);
+                    int wynik = completeEvent.Outcome;
+                    MessageBoxResult result = ModernDialog.ShowMessage(wynik.ToString() + " " + completeEvent.Answer, WPF.TextSTOP(), MessageBoxButton.OK);
+                    AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp " + wynik.ToString() + " " + completeEvent.Answer);
 
                     SignerApp.SignOut(false);
                     return;
                 }
 
-                else if (completeEvent.Result.status == null)
+                else if (completeEvent.Answer == null)
                 {
                     MessageBoxResult result = ModernDialog.ShowMessage("Brak odpowiedzi serwera.", WPF.TextNOE(), MessageBoxButton.OK);
-                    AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp status >" + completeEvent.Result.status + "<");
+                    AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp status >" + completeEvent.Answer + "<");
                     SignerApp.SignOut(false);
                     return;
                 }
 
-                else if (string.IsNullOrEmpty(completeEvent.Result.sesja))
+                else if (string.IsNullOrEmpty(completeEvent.SecondSignature))
                 {
                     AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp: pusta sesja");
                     SignerApp.SignOut(false);
@@ -259,11 +259,11 @@ namespace App.Signing
 
                 // The session is stored even when status is empty. In that case no order or
                 // products are parsed.
-                SignerApp.m_sesja = completeEvent.Result.sesja;
+                SignerApp.m_sesja = completeEvent.SecondSignature;
 
-                if (!string.IsNullOrEmpty(completeEvent.Result.status))
+                if (!string.IsNullOrEmpty(completeEvent.Answer))
                 {
-                    string odp = completeEvent.Result.status;
+                    string odp = completeEvent.Answer;
                     try
                     {
                         // All three values are cut out of status by plain tag search. A missing
@@ -344,7 +344,7 @@ namespace App.Signing
             }
             if (adres.Length > 0)
             {
-                if (SignerApp.CurrentProfile.czyPokazAdres)
+                if (SignerApp.CurrentProfile.pokKontrah)
                 {
                     sessionPanel.Visibility = Visibility.Visible;
                     sessionText.Text = adres;

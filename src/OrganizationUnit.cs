@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace App.Signing
 {
     public sealed partial class OrganizationUnit
@@ -12,14 +14,14 @@ namespace App.Signing
         /// </summary>
         public OrganizationUnit()
         {
-            abi();
+            Clear();
         }
         /// <summary>
         /// Builds a unit from serialized text; a failed parse resets it to the defaults.
         /// </summary>
         public OrganizationUnit(string text)
         {
-            if (!abi(text)) { abi(); }
+            if (!checkProperyGrKnt(text)) { Clear(); }
         }
         public int id
         {
@@ -66,6 +68,52 @@ namespace App.Signing
             parts[index] = InstanceHolder179.bbt(ref number);
             string ret = InstanceHolder147.aza(parts);
             return ret;
+        }
+        /// <summary>
+        /// Resets every field to its default: empty name and zero numbers.
+        /// </summary>
+        public void Clear()
+        {
+            identifier = contractorCount = unitId = 0;
+            name = "";
+        }
+        /// <summary>
+        /// Parses one entry of the service's reply: 4 fields separated by '|' in property order,
+        /// id|nazwa|ileKontrah|idJednostki, with invariant-culture numbers. The page splits the
+        /// reply on '&lt;' itself, so that separator never occurs inside an entry. Example:
+        /// 3|Centrala|12|1
+        /// On a wrong field count or a failed conversion the unit is reset and false returned.
+        /// </summary>
+        public bool checkProperyGrKnt(string wpis)
+        {
+            Clear();
+            try
+            {
+                string[] p = wpis.Split('|');
+                if (p.Length == 4)
+                {
+                    identifier = int.Parse(p[0], CultureInfo.InvariantCulture);
+                    name = p[1];
+                    contractorCount = int.Parse(p[2], CultureInfo.InvariantCulture);
+                    unitId = int.Parse(p[3], CultureInfo.InvariantCulture);
+                    return true;
+                }
+            }
+            catch
+            {
+            }
+            Clear();
+            return false;
+        }
+        /// <summary>
+        /// Copies all fields of the given unit into this one.
+        /// </summary>
+        public void CopyFrom(OrganizationUnit u)
+        {
+            identifier = u.identifier;
+            name = u.name;
+            contractorCount = u.contractorCount;
+            unitId = u.unitId;
         }
     }
 }

@@ -45,7 +45,7 @@ namespace App.Signing
 		{
 			InitializeComponent();
 
-			TitleBlock.Text = SignerApp.CurrentProfile.sWlasciciel + " - " + SignerApp.CurrentProfile.sVersion;
+			TitleBlock.Text = SignerApp.CurrentProfile.UserName + " - " + SignerApp.wersjaNOE;
 			_crypto = new CryptoApi();
 
       CmbContentJednostki = new ObservableCollection<KeyValuePair<int, string>>();
@@ -192,16 +192,16 @@ namespace App.Signing
 			try
 			{
 				string[] tFraza = new string[7];
-				tFraza[0] = _obiekt.clpNazwaWystawcy;
-        tFraza[1] = _obiekt.clpNazwaOdbiorcy;
-        tFraza[2] = _obiekt.clpNumer;
-				tFraza[3] = _obiekt.clpSwift;
-				tFraza[4] = _obiekt.clpNrRachunku;
-				tFraza[5] = _obiekt.clpUlica;
-				tFraza[6] = _obiekt.clpMiasto;
+				tFraza[0] = _obiekt.nadawca1;
+        tFraza[1] = _obiekt.odbiorca1;
+        tFraza[2] = _obiekt.id.ToString();
+				tFraza[3] = _obiekt.odbiorca4;
+				tFraza[4] = _obiekt.rachNadawcy;
+				tFraza[5] = _obiekt.odbiorca2;
+				tFraza[6] = _obiekt.odbiorca3;
 				string tLinia = string.Concat(tFraza);
 
-        string sRachunek = _obiekt.clpNrRACHbanku.Replace(" ", "");
+        string sRachunek = _obiekt.rachNadawcy.Replace(" ", "");
         // A row passes if its bank account, with spaces removed, or the concatenated text line is
         // in tFiltrJednostki. An empty list therefore hides every row.
         if (!tFiltrJednostki.Contains(sRachunek))
@@ -210,25 +210,25 @@ namespace App.Signing
 						return false;
 				}
 
-				if (_obiekt.clpKwota < dOdKwot)
+				if (_obiekt.kwota < dOdKwot)
 					return false;
 
 				// An upper bound of zero, whether empty or unparsable, means no upper limit.
 				if (dDoKwot > Decimal.Zero)
 				{
-					if (_obiekt.clpKwota > dDoKwot)
+					if (_obiekt.kwota > dDoKwot)
 						return false;
 				}
 
 				if (!String.IsNullOrWhiteSpace(filtrTekst))
 				{
-					if (_obiekt.clpTytul.IndexOf(filtrTekst, StringComparison.OrdinalIgnoreCase) < 0)
+					if (_obiekt.tytul1.IndexOf(filtrTekst, StringComparison.OrdinalIgnoreCase) < 0)
 						return false;
 				}
 
 				// Both date ends are inclusive. Bounds set by ClearFiltr carry the current time of
 				// day, not midnight.
-				if (_obiekt.clpDataWystawienia.CompareTo(filtrOdDaty) < 0 || _obiekt.clpDataWystawienia.CompareTo(filtrDoDaty) > 0)
+				if (_obiekt.data.CompareTo(filtrOdDaty) < 0 || _obiekt.data.CompareTo(filtrDoDaty) > 0)
 					return false;
 
 				_WynikFiltrowania = true;
@@ -499,7 +499,7 @@ namespace App.Signing
 			{
 				// Group 0 means no group is chosen, so nothing is requested and the view is left
 				// as it is.
-				if (Convert.ToInt32(SignerApp.m_zaznaczonaGrupa) == 0)
+				if (Convert.ToInt32(SignerApp.m_zaznaczonaGrupa.id) == 0)
 				{
 					ret = false;
 					return ret;
@@ -517,8 +517,8 @@ namespace App.Signing
 				// results. pobierzPrzelewyAS_Odp clears it. If the call cannot start, it is
 				// cleared here and the results are shown.
 				_blokowanieOstrzezen = true;
-				tExtInfo = SignerApp.CurrentProfile.m_ASmode ? "P" : "T";
-				int HowTp = Convert.ToInt32(SignerApp.m_zaznaczonaGrupa);
+				tExtInfo = SignerApp.CurrentProfile.pokNiezaakceptowane ? "P" : "T";
+				int HowTp = Convert.ToInt32(SignerApp.m_zaznaczonaGrupa.id);
 				// The format is "group:*:P" in m_ASmode and "group:*:T" otherwise.
 				tCallParams = HowTp.ToString() + ":*:" + tExtInfo;
 				if (!SignerApp.SignAsync(146, tCallParams, new SignerApp.CompletedHandler(pobierzPrzelewyAS_Odp)))
@@ -568,27 +568,27 @@ namespace App.Signing
 				}
 				else if (completeEvent.Result == 652)
 				{
-					MessageBoxResult res = MessageBox.Show("E146: " + completeEvent.sErrOut, "E146 - Odpowiedź", MessageBoxButton.OK);
-					AppConfig.Blad("Error E146: " + SignerApp.g_KodBledu + ": " + completeEvent.sErrOut);
+					MessageBoxResult res = MessageBox.Show("E146: " + completeEvent.Description, "E146 - Odpowiedź", MessageBoxButton.OK);
+					AppConfig.Blad("Error E146: " + SignerApp.g_KodBledu + ": " + completeEvent.Description);
 					SignerApp.SignOut(true);
 					return;
 				}
 				else if (completeEvent.Result != 0)
 				{
 					int wynik = completeEvent.Result;
-					MessageBoxResult res = MessageBox.Show(wynik.ToString() + ": " + completeEvent.sErrOut, "E146 - Odpowiedź", MessageBoxButton.OK);
-					AppConfig.Blad("wynik z E146: " + wynik.ToString() + ": " + completeEvent.sErrOut);
+					MessageBoxResult res = MessageBox.Show(wynik.ToString() + ": " + completeEvent.Description, "E146 - Odpowiedź", MessageBoxButton.OK);
+					AppConfig.Blad("wynik z E146: " + wynik.ToString() + ": " + completeEvent.Description);
 					SignerApp.SignOut(true);
 					return;
 				}
-				else if (completeEvent.sOut == null)
+				else if (completeEvent.Answer == null)
 				{
 					MessageBoxResult res = MessageBox.Show("Brak jakiejkolwiek odpowiedzi.", "Otwarcie postępu", MessageBoxButton.OK);
 					AppConfig.Blad("E146: Brak jakiejkolwiek odpowiedzi.");
 					SignerApp.SignOut(true);
 					return;
 				}
-				else if (string.IsNullOrEmpty(completeEvent.sSesja))
+				else if (string.IsNullOrEmpty(completeEvent.SecondSignature))
 				{
 					AppConfig.Blad("E146: Brak sesji");
 					SignerApp.SignOut(true);
@@ -598,15 +598,15 @@ namespace App.Signing
 				{
 					// The session from a successful reply is stored even when it lists no
 					// transfers.
-					SignerApp.m_sesja = completeEvent.sSesja;
-					if (string.IsNullOrEmpty(completeEvent.sOut))
+					SignerApp.m_sesja = completeEvent.SecondSignature;
+					if (string.IsNullOrEmpty(completeEvent.Answer))
 					{
-						AppConfig.Blad("E146: Brak przelewów dla grupy: " + Convert.ToString(SignerApp.m_zaznaczonaGrupa));
+						AppConfig.Blad("E146: Brak przelewów dla grupy: " + Convert.ToString(SignerApp.m_zaznaczonaGrupa.id));
 					}
 					else
 					{
-						AppConfig.Zrzut("E146: " + completeEvent.sOut + " <- wynik Odp");
-						string tWynik = completeEvent.sOut;
+						AppConfig.Zrzut("E146: " + completeEvent.Answer + " <- wynik Odp");
+						string tWynik = completeEvent.Answer;
 						try
 						{
 							// The reply is expected to start with "<" and to separate entries with
@@ -623,34 +623,34 @@ namespace App.Signing
 										// rows never share the reused doDodania.
 										TransferDocument doDodania1 = new TransferDocument();
 										doDodania1.CopyFrom(doDodania);
-										doDodania1.sNrNadawcy = CryptoApi.FormatAccountNumber(doDodania1.clpNrRACHbanku);
+										doDodania1.rachNadawcy = CryptoApi.FormatAccountNumber(doDodania1.rachNadawcy);
 										prCollection.Add(doDodania1);
 
 										// These totals are replaced by ZlicZaznaczone when
 										// ShowResults runs at the end.
-										if (_allSumDict.ContainsKey(doDodania.clpKodWaluty))
+										if (_allSumDict.ContainsKey(doDodania.waluta))
 										{
-											var wart = _allSumDict[doDodania.clpKodWaluty];
-											wart.High = wart.High + doDodania.clpKwota;
+											var wart = _allSumDict[doDodania.waluta];
+											wart.High = wart.High + doDodania.kwota;
 										}
 										else
-											_allSumDict.Add(doDodania.clpKodWaluty, new AmountRange(Decimal.Zero, doDodania.clpKwota));
+											_allSumDict.Add(doDodania.waluta, new AmountRange(Decimal.Zero, doDodania.kwota));
 									}
 									// The reset runs after every entry so that fields do not carry
 									// over into the next one.
 									doDodania.RaZeruj();
 								}
-								if (Convert.ToInt32(SignerApp.m_zaznaczonaGrupa) == 0)
+								if (Convert.ToInt32(SignerApp.m_zaznaczonaGrupa.id) == 0)
 									StatusText.Text = SignerApp.g_WszystkieGrupy;
 								else
 								{
 									// A negative group number is shown with the special-group
 									// label.
-									if (Convert.ToInt32(SignerApp.m_zaznaczonaGrupa) < 0)
+									if (Convert.ToInt32(SignerApp.m_zaznaczonaGrupa.id) < 0)
 										StatusText.Text = SignerApp.g_GrupaSpecjalna + " ";
 									else
 										StatusText.Text = SignerApp.g_Grupa + " ";
-									StatusText.Text = StatusText.Text + Convert.ToString(SignerApp.m_zaznaczonaGrupa);
+									StatusText.Text = StatusText.Text + Convert.ToString(SignerApp.m_zaznaczonaGrupa.id);
 								}
 							}
 						}
@@ -660,7 +660,7 @@ namespace App.Signing
 						}
 						if (prCollection.Count == 0)
 						{
-							AppConfig.Blad("E146: Brak Rachunki dla grupy: " + Convert.ToString(SignerApp.m_zaznaczonaGrupa));
+							AppConfig.Blad("E146: Brak Rachunki dla grupy: " + Convert.ToString(SignerApp.m_zaznaczonaGrupa.id));
 						}
 					}
 				}
@@ -708,7 +708,7 @@ namespace App.Signing
       _allchk = true;
       foreach (var obj in ItemsView)
       {
-        ((TransferDocument)obj).IsChecked = true;
+        ((TransferDocument)obj).czyZaznaczony = true;
       }
       _allchk = false;
       ZlicZaznaczone();
@@ -740,7 +740,7 @@ namespace App.Signing
       SelectAllCheckBox.IsChecked = false;
       foreach (TransferDocument przelew in prCollection)
       {
-        przelew.IsChecked = false;
+        przelew.czyZaznaczony = false;
       }
       _allchk = false;
       ZlicZaznaczone();
@@ -767,7 +767,7 @@ namespace App.Signing
         return false;
       }
       // An empty signature skips the server call, but the method still returns true.
-      parCert = _crypto.SignData(certok, tFiltrIdOdbiorcy);
+      parCert = _crypto.SignText(certok, tFiltrIdOdbiorcy);
       if (parCert.Length > 0)
       {
         try
@@ -824,11 +824,11 @@ namespace App.Signing
         // separator, in the same row order.
         foreach (TransferDocument _przelew in prCollection)
         {
-            if (_przelew.IsChecked)
+            if (_przelew.czyZaznaczony)
           {
             if (tFiltrIdgrupaCert != "")
               tFiltrIdgrupaCert += ",";
-            tFiltrIdgrupaCert += _przelew.HowTp.ToString();
+            tFiltrIdgrupaCert += _przelew.id.ToString();
             tFiltrIdOdbiorcy += _przelew.PobierzIdDoPodpisu();
             _infLacznie+=1;
             }
@@ -870,23 +870,23 @@ namespace App.Signing
       foreach (var obj in ItemsView)
       {
         var przelew = (TransferDocument)obj;
-        if (_allSumDict.ContainsKey(przelew.clpKodWaluty))
+        if (_allSumDict.ContainsKey(przelew.waluta))
         {
-          AmountRange suma = _allSumDict[przelew.clpKodWaluty];
-          suma.High = suma.High + przelew.clpKwota;
+          AmountRange suma = _allSumDict[przelew.waluta];
+          suma.High = suma.High + przelew.kwota;
         }
         else
         {
-          _allSumDict.Add(przelew.clpKodWaluty, new AmountRange(Decimal.Zero, przelew.clpKwota));
+          _allSumDict.Add(przelew.waluta, new AmountRange(Decimal.Zero, przelew.kwota));
         }
 
-          if (przelew.IsChecked)
+          if (przelew.czyZaznaczony)
         {
           // The key is always present here because it was added just above.
-          if (_allSumDict.ContainsKey(przelew.clpKodWaluty))
+          if (_allSumDict.ContainsKey(przelew.waluta))
           {
-            AmountRange sumaChk = _allSumDict[przelew.clpKodWaluty];
-            sumaChk.Low = sumaChk.Low + przelew.clpKwota;
+            AmountRange sumaChk = _allSumDict[przelew.waluta];
+            sumaChk.Low = sumaChk.Low + przelew.kwota;
           }
           _infLacznie += 1;
         }

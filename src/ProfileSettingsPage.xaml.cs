@@ -63,7 +63,7 @@ namespace App.Signing
                 // The flag is applied in memory and in the stored config, then the config file is
                 // saved on every change.
                 AppConfig.IsDebug = value;
-                SignerApp.Config.ustawZapisLogu(value);
+                SignerApp.Config.czyLog = value;
                 bool b = mc.zapiszCfg();
                 RaisePropertyChanged("pokzaLogu");
             }
@@ -111,29 +111,29 @@ namespace App.Signing
         /// </summary>
         public bool pokNiezaakceptowane
         {
-            get { return SignerApp.CurrentProfile.isNiezaakceptowane(); }
+            get { return SignerApp.CurrentProfile.pokNiezaakceptowane; }
 
             set
             {
                 if (value)
                 {
-                    AppConfig.dodaj("Dozwolenie przej œ   w stan niezaakceptowany: " + SignerApp.CurrentProfile.getKlucz());
+                    AppConfig.dodaj("Dozwolenie przej œ   w stan niezaakceptowany: " + SignerApp.CurrentProfile.Uid);
                 }
                 else
                 {
-                    AppConfig.dodaj("Zabronienie przej œ   w stan niezaakceptowany: " + SignerApp.CurrentProfile.getKlucz());
+                    AppConfig.dodaj("Zabronienie przej œ   w stan niezaakceptowany: " + SignerApp.CurrentProfile.Uid);
                 }
                 // The in-memory profile is updated before the lookup and save, so it keeps the new
                 // value even when saving fails.
-                SignerApp.CurrentProfile.setNiezaakceptowane(value);
+                SignerApp.CurrentProfile.pokNiezaakceptowane = value;
                 try
                 {
                     // SingleOrDefault throws if two stored profiles share a key. That exception
                     // goes to the catch below and is shown to the user.
-                    Profil p = SignerApp.Config.listProfils().SingleOrDefault(x => x.getKlucz().Equals(SignerApp.CurrentProfile.getKlucz()));
+                    Profil p = SignerApp.Config.profile.SingleOrDefault(x => x.Uid.Equals(SignerApp.CurrentProfile.Uid));
                     if (p != null)
                     {
-                        p.setNiezaakceptowane(value);
+                        p.pokNiezaakceptowane = value;
                     }
                     bool b = mc.zapiszCfg();
                 }
@@ -150,18 +150,18 @@ namespace App.Signing
         /// </summary>
         public bool pokKontrah
         {
-            get { return SignerApp.CurrentProfile.isUprawKontrah(); }
+            get { return SignerApp.CurrentProfile.pokKontrah; }
 
             set {
                 // The in-memory profile is updated first. The stored copy and the config file
                 // follow inside the try, so a failure there leaves the two out of step.
-                SignerApp.CurrentProfile.setUprawKontrah(value);
+                SignerApp.CurrentProfile.pokKontrah = value;
                 try
                 {
-                    Profil p = SignerApp.Config.listProfils().SingleOrDefault(x => x.getKlucz().Equals(SignerApp.CurrentProfile.getKlucz()));
+                    Profil p = SignerApp.Config.profile.SingleOrDefault(x => x.Uid.Equals(SignerApp.CurrentProfile.Uid));
                     if (p != null)
                     {
-                        p.setUprawKontrah(value);
+                        p.pokKontrah = value;
                     }
                     bool b = mc.zapiszCfg();
                 }
@@ -190,7 +190,7 @@ namespace App.Signing
                 // box loses focus. The new folder is then written to AppConfig and the config file
                 // without any check.
                 AppConfig.DataPath = value;
-                SignerApp.Config.ustawGdzieLog(value);
+                SignerApp.Config.gdzieLog = value;
                 bool b = mc.zapiszCfg();
                 RaisePropertyChanged("radomdme");
             }
@@ -260,9 +260,9 @@ namespace App.Signing
         /// </summary>
         private void odswiez()
         {
-            NameLabel.Text = SignerApp.CurrentProfile.getNazwa();
-            IdLabel.Text = SignerApp.CurrentProfile.getId();
-            NewNameTextBox.Text = SignerApp.CurrentProfile.getLogin();
+            NameLabel.Text = SignerApp.CurrentProfile.Name;
+            IdLabel.Text = SignerApp.CurrentProfile.Uid;
+            NewNameTextBox.Text = SignerApp.CurrentProfile.Code;
             OldPasswordBox.Password = "";
             NewPasswordBox.Password = "";
             ConfirmPasswordBox.Password = "";
@@ -282,7 +282,7 @@ namespace App.Signing
             SignerApp.UpdateIdleTimeout();
             // The prompt names the login being deleted. Only Yes proceeds.
             if (MessageBoxResult.Yes == MessageBox.Show("Na pewno chcesz usun¹æ login" + "\r\n" +
-                SignerApp.CurrentProfile.getLogin() + " ?",
+                SignerApp.CurrentProfile.Code + " ?",
                 "UWAGA", MessageBoxButton.YesNo, MessageBoxImage.Warning))
             {
                 usunMnie();
@@ -308,7 +308,7 @@ namespace App.Signing
                     return;
                 }
                 // An unchanged login makes no server call.
-                if (Utils.czyStrNierowne(nowa, SignerApp.CurrentProfile.getLogin()))
+                if (Utils.czyStrNierowne(nowa, SignerApp.CurrentProfile.Code))
                 {
                     com = Utils.konDwu("NOE DN_profil;nowyLogin=", nowa, ";stary=");
                     try
@@ -323,11 +323,11 @@ namespace App.Signing
                                 // Both the stored list entry and CurrentProfile take the new login
                                 // only when an entry with the current key exists. The config is
                                 // saved either way.
-                                Profil p = SignerApp.Config.listProfils().SingleOrDefault(x => x.getKlucz().Equals(SignerApp.CurrentProfile.getKlucz()));
+                                Profil p = SignerApp.Config.profile.SingleOrDefault(x => x.Uid.Equals(SignerApp.CurrentProfile.Uid));
                                 if (p != null)
                                 {
-                                    p.setLogin(nowa);
-                                    SignerApp.CurrentProfile.setLogin(nowa);
+                                    p.Code = nowa;
+                                    SignerApp.CurrentProfile.Code = nowa;
                                 }
                                 bool b = mc.zapiszCfg();
                             }
@@ -439,7 +439,7 @@ namespace App.Signing
                     {
                         // The local profile is removed and the user signed out only after the
                         // server replies "+OK". Any other reply leaves everything in place.
-                        mc.usunProfil(SignerApp.CurrentProfile.getKlucz());
+                        mc.usunProfil(SignerApp.CurrentProfile.Uid);
                         SignerApp.SignOut(true);
                     }
                 }

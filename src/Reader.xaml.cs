@@ -47,25 +47,25 @@ namespace App.Signing
         {
             // Opening the view counts as activity, like closing it.
             SignerApp.UpdateIdleTimeout();
-            transferDocument.Load(SignerApp.m_przelew);
-            titleBlock.Text = CryptoApi.Decrypt(transferDocument.Title);
-            firstDetailsBlock.Text = transferDocument.AccountPart1 + "-" + transferDocument.AccountPart2 + "-" + transferDocument.AccountPart3 + "-" + transferDocument.AccountPart4;
+            transferDocument.CopyFrom(SignerApp.m_przelew);
+            titleBlock.Text = CryptoApi.Decrypt(transferDocument.tytul1 + transferDocument.tytul2 + transferDocument.tytul3 + transferDocument.tytul4);
+            firstDetailsBlock.Text = transferDocument.rachNadawcy;
             // The seven address parts are joined first and decrypted as one value, so their order
             // matters and they cannot be decrypted one by one.
-            secondDetailsBlock.Text = CryptoApi.Decrypt(transferDocument.AddressPart1 + transferDocument.AddressPart2 + transferDocument.AddressPart3 + transferDocument.AddressPart4 + transferDocument.AddressPart5 + transferDocument.AddressPart6 + transferDocument.AddressPart7);
-            payerDetailsBlock.Text = transferDocument.PayerPart1 + "-" + transferDocument.PayerPart2 + "-" + transferDocument.PayerPart3 + "-" + transferDocument.PayerPart4;
-            payeeDetailsBlock.Text = transferDocument.PayeePart1 + "/" + transferDocument.PayeePart2 + "/" + transferDocument.PayeePart3 + "/" + transferDocument.PayeePart4;
+            secondDetailsBlock.Text = CryptoApi.Decrypt(transferDocument.Line1 + transferDocument.Line2 + transferDocument.Line3 + transferDocument.Line4 + transferDocument.Line5 + transferDocument.Line6 + transferDocument.Line7);
+            payerDetailsBlock.Text = transferDocument.nadawca1 + "-" + transferDocument.nadawca2 + "-" + transferDocument.nadawca3 + "-" + transferDocument.nadawca4;
+            payeeDetailsBlock.Text = transferDocument.odbiorca1 + "/" + transferDocument.odbiorca2 + "/" + transferDocument.odbiorca3 + "/" + transferDocument.odbiorca4;
             // Trim drops the trailing space when Currency is empty, e.g. "150.00 " becomes
             // "150.00".
-            amountBlock.Text = string.Format("{0} {1}", transferDocument.Amount, transferDocument.Currency).Trim();
-            dateBlock.Text = transferDocument.OperationDate.ToString("dd.MM.yyyy");
-            typeBlock.Text = this.DescribeAuthorization(transferDocument.AuthorizationNumber);
+            amountBlock.Text = string.Format("{0} {1}", transferDocument.kwota, transferDocument.waluta).Trim();
+            dateBlock.Text = transferDocument.data.ToString("dd.MM.yyyy");
+            typeBlock.Text = this.DescribeAuthorization(transferDocument.typ);
             // An empty status is shown as a fixed "no response" text rather than a blank line.
-            statusBlock.Text = ((transferDocument.Status == "") ? "BRAK ODP." : transferDocument.Status);
-            valueDateBlock.Text = transferDocument.ValueDate.ToString("dd.MM.yyyy");
+            statusBlock.Text = ((transferDocument.kto_modyfikowal == "") ? "BRAK ODP." : transferDocument.kto_modyfikowal);
+            valueDateBlock.Text = transferDocument.data_modyfikacji.ToString("dd.MM.yyyy");
             // Only an exactly empty signature counts as unsigned; both signature blocks are then
             // hidden and the method returns early.
-            if (transferDocument.Signature == "")
+            if (transferDocument.podpisy == "")
             {
                 successPanelBlock.Visibility = Visibility.Collapsed;
                 failureBlock.Visibility = Visibility.Collapsed;
@@ -76,7 +76,7 @@ namespace App.Signing
             failureBlock.Visibility = Visibility.Visible;
             messageLabel.Text = "--- PODPISANO ---";
             // The raw signature text is shown as it is stored.
-            failureBlock.Text = transferDocument.Signature;
+            failureBlock.Text = transferDocument.podpisy;
         }
 
         /// <summary>

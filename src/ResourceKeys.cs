@@ -29,5 +29,13 @@ namespace App.Signing
         public ResourceKeys()
         {
         }
+        /// <summary>
+        /// The key table is hidden and no decoder is written, so no number is found and 0 is
+        /// returned; no such resource is in this source.
+        /// </summary>
+        internal static int aat(int key)
+        {
+            return 0;
+        }
     }
 }

@@ -24,5 +24,13 @@ namespace App.Signing
         public ResourceStore()
         {
         }
+        /// <summary>
+        /// The string table is hidden and no decoder is written, so no string is found and null is
+        /// returned; no such resource is in this source.
+        /// </summary>
+        internal static string abd(int key)
+        {
+            return null;
+        }
     }
 }

@@ -31,5 +31,20 @@ namespace App.Signing
         public SharedState()
         {
         }
+        /// <summary>
+        /// Returns the resource's bytes as they are stored, or null when there is no stream. The
+        /// tables are hidden and no decoder is written, so the key is not used; no such resource
+        /// is in this source.
+        /// </summary>
+        internal static byte[] acb(long key, Stream stream)
+        {
+            if (stream == null)
+            {
+                return null;
+            }
+            MemoryStream copy = new MemoryStream();
+            stream.CopyTo(copy);
+            return copy.ToArray();
+        }
     }
 }

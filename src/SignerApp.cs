@@ -62,7 +62,7 @@ namespace App.Signing
             m_sesja = "";
             try
             {
-                Config = new nPodpisCfg();
+                Config = CryptoApi.wczytajCfg();
                 Config.Version = 2;
                 cryptoApi.AcquireContext();
             }
@@ -112,6 +112,35 @@ namespace App.Signing
         public static TransferDocument m_przelew;
 
         public static int wersjaNOE = 0;
+
+        /// <summary>
+        /// Request number of the profile edits (rename, password, delete) that SignSync sends.
+        /// </summary>
+        public const int CX_DN_EDIT = 4;
+
+        /// <summary>
+        /// Outcome with which the service reports a failed session check.
+        /// </summary>
+        public const int SessionErrorNumber = 1;
+
+        public static string txtKomunikat => WPF.Txt("txtKomunikat");
+        public static string txtNieZalogowany => WPF.Txt("txtNieZalogowany");
+        public static string txtBlad => WPF.Txt("txtBlad");
+        public static string txtBladSerwisu => WPF.Txt("txtBladSerwisu");
+        public static string txtBrakCertyfikatu => WPF.Txt("txtBrakCertyfikatu");
+        public static string txtKomunikatPodpisu => WPF.Txt("txtKomunikatPodpisu");
+        public static string TXT_BLAD => WPF.Txt("txtBlad");
+        public static string g_BrakZalogowania => WPF.Txt("txtNieZalogowany");
+        public static string g_Grupa => WPF.Txt("g_Grupa");
+        public static string g_GrupaSpecjalna => WPF.Txt("g_GrupaSpecjalna");
+        public static string g_KodBledu => WPF.Txt("g_KodBledu");
+        public static string g_Message => WPF.Txt("txtBladSerwisu");
+        public static string g_WszystkieGrupy => WPF.Txt("g_WszystkieGrupy");
+
+        public static string msgTxt()
+        {
+            return WPF.Txt("txtKomunikat");
+        }
 
         protected override void OnStartup(StartupEventArgs e)
         {
@@ -168,7 +197,7 @@ namespace App.Signing
 
             Action = "";
             czyZalogowany = false;
-            m_zaznaczonaGrupa.Clear();
+            m_zaznaczonaGrupa.Wyczysc();
             m_sesja = "";
             CurrentProfile.Clear();
 
@@ -403,5 +432,16 @@ namespace App.Signing
         }
 
         public delegate void CompletedHandler(object sender, proxCompletedEventArgs completeEvent);
+    }
+
+    /// <summary>
+    /// Error reported by the signing service or raised before a request is sent; its message is
+    /// shown to the user.
+    /// </summary>
+    public sealed class CyletorAppException : Exception
+    {
+        public CyletorAppException(string message) : base(message)
+        {
+        }
     }
 }

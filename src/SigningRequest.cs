@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace App.Signing
 {
     public sealed partial class SigningRequest
@@ -16,7 +18,7 @@ namespace App.Signing
         /// </summary>
         public SigningRequest()
         {
-            zh();
+            Wyczysc();
         }
         /// <summary>
         /// Builds a request from serialized text; if parsing fails, the object falls back to the
@@ -26,7 +28,7 @@ namespace App.Signing
         {
             // The fallback runs only when parsing reports failure, so a successful parse is never
             // overwritten by defaults.
-            if (!zh(text)) { zh(); }
+            if (!Wczytaj(text)) { Wyczysc(); }
         }
         public string opis
         {
@@ -112,6 +114,62 @@ namespace App.Signing
             outer[index] = rq.byo(ref flag);
             ret = InstanceHolder147.aza(outer);
             return ret;
+        }
+        /// <summary>
+        /// Resets every field to its default: empty strings, zero counts and false flags.
+        /// </summary>
+        public void Wyczysc()
+        {
+            description = amount = date = "";
+            identifier = toSignCount = partiallySignedCount = 0;
+            closed = confirmed = false;
+        }
+        /// <summary>
+        /// Parses one entry of the service's reply: 8 fields separated by '|' in property order,
+        /// opis|id|zamknieta|ileP_doPodpisu|kwota|ileP_CzesciowoPodpisanych|data|pewna, with
+        /// invariant-culture counts and true/false flags; kwota and data are kept as text. The page
+        /// splits its products on ';' itself, so that separator never occurs inside an entry.
+        /// Example: Faktura 12/2024|5|false|3|1234.50|1|2024-05-20|true
+        /// On a wrong field count or a failed conversion the request is reset and false returned.
+        /// </summary>
+        public bool Wczytaj(string wpis)
+        {
+            Wyczysc();
+            try
+            {
+                string[] p = wpis.Split('|');
+                if (p.Length == 8)
+                {
+                    description = p[0];
+                    identifier = int.Parse(p[1], CultureInfo.InvariantCulture);
+                    closed = bool.Parse(p[2]);
+                    toSignCount = int.Parse(p[3], CultureInfo.InvariantCulture);
+                    amount = p[4];
+                    partiallySignedCount = int.Parse(p[5], CultureInfo.InvariantCulture);
+                    date = p[6];
+                    confirmed = bool.Parse(p[7]);
+                    return true;
+                }
+            }
+            catch
+            {
+            }
+            Wyczysc();
+            return false;
+        }
+        /// <summary>
+        /// Copies all fields of the chosen request into this one.
+        /// </summary>
+        public void ZaznaczKontrahenta(SigningRequest k)
+        {
+            description = k.description;
+            identifier = k.identifier;
+            closed = k.closed;
+            toSignCount = k.toSignCount;
+            amount = k.amount;
+            partiallySignedCount = k.partiallySignedCount;
+            date = k.date;
+            confirmed = k.confirmed;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Xml.Serialization;
 
 namespace App.Signing
@@ -44,7 +45,7 @@ namespace App.Signing
         /// </summary>
         public TransferDocument()
         {
-            aao();
+            RaZeruj();
         }
         /// <summary>
         /// Builds a document from serialized text; a failed parse leaves it with the defaults of
@@ -54,7 +55,7 @@ namespace App.Signing
         {
             // The fallback runs only on parse failure, so parsed values are kept when parsing
             // succeeds.
-            if (!clo(text)) { aao(); }
+            if (!IsPrzelew(text)) { RaZeruj(); }
         }
         public int id
         {
@@ -300,6 +301,126 @@ namespace App.Signing
             outer[ResourceKeys.aat(1476)] = rf.bxn(this);
             ret = InstanceHolder147.aza(outer);
             return ret;
+        }
+        /// <summary>
+        /// Resets every data field to its default: empty strings, zero numbers, false flags and
+        /// DateTime.MinValue dates.
+        /// </summary>
+        public void RaZeruj()
+        {
+            isSelected = false;
+            identifier = 0;
+            type = senderAccount = line1 = line2 = line3 = line4 = line5 = line6 = line7 = "";
+            title1 = title2 = title3 = title4 = currency = signatures = "";
+            sender1 = sender2 = sender3 = sender4 = recipient1 = recipient2 = recipient3 = recipient4 = modifiedBy = "";
+            amount = 0;
+            date = modifiedAt = DateTime.MinValue;
+            confirmed = accepted = false;
+        }
+        /// <summary>
+        /// Parses one entry of the service's reply: 30 fields separated by '|' in property order,
+        /// id|typ|rachNadawcy|Line1..Line7|tytul1..tytul4|kwota|waluta|data|pewny|podpisy|
+        /// nadawca1..nadawca4|odbiorca1..odbiorca4|data_modyfikacji|kto_modyfikowal|akceptacja, with
+        /// invariant-culture numbers, yyyy-MM-dd dates and true/false flags. The page splits the
+        /// reply on '>' itself, so that separator never occurs inside an entry. Example:
+        /// 12|P|11222233334444555566667777|L1|L2|L3|L4|L5|L6|L7|T1|T2|T3|T4|1234.50|PLN|2024-05-20|true|1/2|N1|N2|N3|N4|O1|O2|O3|O4|2024-05-19|jan|false
+        /// On a wrong field count or a failed conversion the document is reset and false returned.
+        /// </summary>
+        public bool IsPrzelew(string wpis)
+        {
+            RaZeruj();
+            try
+            {
+                string[] p = wpis.Split('|');
+                if (p.Length == 30)
+                {
+                    identifier = int.Parse(p[0], CultureInfo.InvariantCulture);
+                    type = p[1];
+                    senderAccount = p[2];
+                    line1 = p[3];
+                    line2 = p[4];
+                    line3 = p[5];
+                    line4 = p[6];
+                    line5 = p[7];
+                    line6 = p[8];
+                    line7 = p[9];
+                    title1 = p[10];
+                    title2 = p[11];
+                    title3 = p[12];
+                    title4 = p[13];
+                    amount = decimal.Parse(p[14], CultureInfo.InvariantCulture);
+                    currency = p[15];
+                    date = DateTime.ParseExact(p[16], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    confirmed = bool.Parse(p[17]);
+                    signatures = p[18];
+                    sender1 = p[19];
+                    sender2 = p[20];
+                    sender3 = p[21];
+                    sender4 = p[22];
+                    recipient1 = p[23];
+                    recipient2 = p[24];
+                    recipient3 = p[25];
+                    recipient4 = p[26];
+                    modifiedAt = DateTime.ParseExact(p[27], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    modifiedBy = p[28];
+                    accepted = bool.Parse(p[29]);
+                    return true;
+                }
+            }
+            catch
+            {
+            }
+            RaZeruj();
+            return false;
+        }
+        /// <summary>
+        /// Raises PropertyChanged for the named property.
+        /// </summary>
+        private void aao(string nazwa)
+        {
+            propertyChanged?.Invoke(this, new PropertyChangedEventArgs(nazwa));
+        }
+        /// <summary>
+        /// Copies every data field of the given document into this one; the event handlers are
+        /// not copied.
+        /// </summary>
+        public void CopyFrom(TransferDocument zrodlo)
+        {
+            isSelected = zrodlo.isSelected;
+            identifier = zrodlo.identifier;
+            type = zrodlo.type;
+            senderAccount = zrodlo.senderAccount;
+            line1 = zrodlo.line1;
+            line2 = zrodlo.line2;
+            line3 = zrodlo.line3;
+            line4 = zrodlo.line4;
+            line5 = zrodlo.line5;
+            line6 = zrodlo.line6;
+            line7 = zrodlo.line7;
+            title1 = zrodlo.title1;
+            title2 = zrodlo.title2;
+            title3 = zrodlo.title3;
+            title4 = zrodlo.title4;
+            amount = zrodlo.amount;
+            currency = zrodlo.currency;
+            date = zrodlo.date;
+            confirmed = zrodlo.confirmed;
+            signatures = zrodlo.signatures;
+            sender1 = zrodlo.sender1;
+            sender2 = zrodlo.sender2;
+            sender3 = zrodlo.sender3;
+            sender4 = zrodlo.sender4;
+            recipient1 = zrodlo.recipient1;
+            recipient2 = zrodlo.recipient2;
+            recipient3 = zrodlo.recipient3;
+            recipient4 = zrodlo.recipient4;
+            modifiedAt = zrodlo.modifiedAt;
+            modifiedBy = zrodlo.modifiedBy;
+            accepted = zrodlo.accepted;
+        }
+        public string PobierzIdDoPodpisu()
+        {
+            return id.ToString();
         }
     }
 }

@@ -86,7 +86,7 @@ namespace App.Signing
 
 		private void LoadProfile()
 		{
-			iloscpoz = Enumerable.Count<Profil>(Profil.LoadProfile(SignerApp.Config));
+			iloscpoz = Enumerable.Count<Profil>(SignerApp.Config.profile);
 			// With no profiles saved, this navigates to the AU page in this frame. A failed
 			// navigation is ignored and the empty list is still drawn.
 			if (iloscpoz < 1)
@@ -94,7 +94,7 @@ namespace App.Signing
 				BBCodeBlock c = new BBCodeBlock();
 				try
 				{
-					c.LinkNavigator.Navigate(new System.Uri("/nPodpis;component/AU.xaml", System.UriKind.Relative), this, NavigationHelper.FrameSelf);
+					c.LinkNavigator.Navigate(new System.Uri("/Nowy_profil.xaml", System.UriKind.Relative), this, NavigationHelper.FrameSelf);
 				}
 				catch (Exception)
 				{
@@ -128,7 +128,7 @@ namespace App.Signing
 
 			try
 			{
-				iloscpoz = Enumerable.Count<Profil>(Profil.LoadProfile(SignerApp.Config));
+				iloscpoz = Enumerable.Count<Profil>(SignerApp.Config.profile);
 				// Slots to fill on this page, capped at four. For example, 10 profiles with posX 8
 				// give 2, so panels A and B show and the next button stays hidden. Zero or less
 				// leaves every panel hidden.
@@ -151,7 +151,7 @@ namespace App.Signing
 					prevPageButton.Visibility = Visibility.Visible;
 				}
 				// Prefer the profile picked on this page, otherwise the one last used to log in.
-				nazwa = newProfil.profilUID == "" ? SignerApp.m_lastProfUid : newProfil.profilUID;
+				nazwa = newProfil.Uid == "" ? SignerApp.m_lastProfUid : newProfil.Uid;
 
 				// With nothing remembered, the first slot of the first page is selected.
 				if ((nazwa == "") && (posX == 0))
@@ -173,16 +173,16 @@ namespace App.Signing
 					TextBlock activeTB = (TextBlock)FindName(tbName);
 					if (activeTB != null)
 					{
-						activeTB.Text = Profil.LoadProfile(SignerApp.Config)[y + posX - 1].Name;
+						activeTB.Text = SignerApp.Config.profile[y + posX - 1].Name;
 					}
 					ModernButton activeBTN = (ModernButton)FindName(btnName2);
 					if (activeBTN != null)
 					{
-						activeBTN.ToolTip = Profil.LoadProfile(SignerApp.Config)[y + posX - 1].Organization;
+						activeBTN.ToolTip = SignerApp.Config.profile[y + posX - 1].nazwaBanku;
 					}
 					if (nazwa != "")
 					{
-						if (Profil.LoadProfile(SignerApp.Config)[y + posX - 1].profilUID == nazwa)
+						if (SignerApp.Config.profile[y + posX - 1].Uid == nazwa)
 						{
 							myItemRead = y;
 						}
@@ -225,9 +225,9 @@ namespace App.Signing
 			profilePanelD.Background = Brushes.Transparent;
 			try
 			{
-				newProfil.CopyFrom(Profil.LoadProfile(SignerApp.Config)[item + posX - 1]);
+				newProfil.CopyFrom(SignerApp.Config.profile[item + posX - 1]);
 
-				statusTextSecondary.Text = string.Concat(newProfil.Organization, "\n", newProfil.Description);
+				statusTextSecondary.Text = string.Concat(newProfil.nazwaBanku, "\n", newProfil.Description);
 				StackPanel activePNL = (StackPanel)FindName(btnName);
 				if (activePNL != null)
 				{
@@ -247,7 +247,7 @@ namespace App.Signing
 			BBCodeBlock c = new BBCodeBlock();
 			try
 			{
-				c.LinkNavigator.Navigate(new System.Uri("/nPodpis;component/AU.xaml", System.UriKind.Relative), this, NavigationHelper.FrameSelf);
+				c.LinkNavigator.Navigate(new System.Uri("/Nowy_profil.xaml", System.UriKind.Relative), this, NavigationHelper.FrameSelf);
 			}
 			catch (Exception)
 			{
@@ -300,7 +300,7 @@ namespace App.Signing
 		private void Dalej()
 		{
 			// A profile with an empty PWZ, UID or name is rejected before any password handling.
-			if (newProfil.PWZ.Length < 1 || newProfil.profilUID.Length < 1 || newProfil.Name.Length < 1)
+			if (newProfil.Code.Length < 1 || newProfil.Uid.Length < 1 || newProfil.Name.Length < 1)
 			{
 				MessageBoxResult result = System.Windows.MessageBox.Show(Res.EmptyProfileFields, Res.AppTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 				return;
@@ -357,7 +357,7 @@ namespace App.Signing
 				if (completeEvent.Result == -1)
 				{
 					Ready();
-					var result = System.Windows.MessageBox.Show(string.Concat(Res.WrongPassword, "\n\n", completeEvent.Response), Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+					var result = System.Windows.MessageBox.Show(string.Concat(Res.WrongPassword, "\n\n", completeEvent.Answer), Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 					AppConfig.LogError("Login: Niepoprawas wartość hasła.");
 					return;
 				}
@@ -368,7 +368,7 @@ namespace App.Signing
 					{
 						// Downloads the configuration for this profile and redraws the list before
 						// the user retries.
-						Konfig.Download(newProfil.profilUID);
+						Konfig.Download(newProfil.Uid);
 						LoadProfile();
 						Ready();
 						Keyboard.Focus(passwordBox);
@@ -379,13 +379,13 @@ namespace App.Signing
 				if (completeEvent.Result != 0)
 				{
 					Ready();
-					var result = System.Windows.MessageBox.Show(string.Concat(completeEvent.Result.ToString(), "\n\n", completeEvent.Response), Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
-					AppConfig.LogError(string.Concat("Login: ", completeEvent.Result.ToString(), "\n\n", completeEvent.Response));
+					var result = System.Windows.MessageBox.Show(string.Concat(completeEvent.Result.ToString(), "\n\n", completeEvent.Answer), Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+					AppConfig.LogError(string.Concat("Login: ", completeEvent.Result.ToString(), "\n\n", completeEvent.Answer));
 					return;
 				}
 
-				Debug.WriteLine(string.Format("Exception:{0}", completeEvent.Response));
-				Debug.WriteLine(string.Format("Exception:{0}", completeEvent.Settings));
+				Debug.WriteLine(string.Format("Exception:{0}", completeEvent.Answer));
+				Debug.WriteLine(string.Format("Exception:{0}", completeEvent.Description));
 
 				string key = "";
 				string message = "";
@@ -395,9 +395,9 @@ namespace App.Signing
 				int version = 0;
 				// The session and profile are stored before the response is parsed. The saved UID
 				// and page offset make the next login page reopen with this profile selected.
-				SignerApp.m_sesja = completeEvent.Session;
+				SignerApp.m_sesja = completeEvent.SecondSignature;
 				SignerApp.CurrentProfile.CopyFrom(newProfil);
-				SignerApp.m_lastProfUid = newProfil.profilUID;
+				SignerApp.m_lastProfUid = newProfil.Uid;
 				SignerApp.m_lastShift = posX;
 				newProfil.Clear();
 				SignerApp.czyZalogowany = true;
@@ -406,7 +406,7 @@ namespace App.Signing
 					// The response is "name|id|key|message" with an optional numeric version as a
 					// fifth part. Fewer parts throw inside this try, and fields set before the
 					// missing one are kept. A non-numeric version becomes 0.
-					parts = completeEvent.Response.Split(new char[] { '|' });
+					parts = completeEvent.Answer.Split(new char[] { '|' });
 					SignerApp.CurrentProfile.UserName = parts[0];
 					SignerApp.CurrentProfile.UserId = parts[1];
 					key = parts[2];
@@ -426,14 +426,16 @@ namespace App.Signing
 				try
 				{
 					// Settings is '#'-separated into permissions, accounts, then "number:a:b"
-					// entries, each list ';'-separated. An empty first field means all of Settings
-					// is the accounts list.
-					field = CryptoApi.GetField(0, completeEvent.Settings, '#');
+					// entries, each list ';'-separated. The permissions are the user's certificates
+					// ("serial|name;serial"), which fill the certificate list that signing reads. An
+					// empty first field means all of Settings is the accounts list.
+					field = CryptoApi.GetField(0, completeEvent.Description, '#');
 					if (field.Length > 0)
 					{
 						SignerApp.CurrentProfile.Permissions = field.Split(new char[] { ';' });
-						accounts = CryptoApi.GetField(1, completeEvent.Settings, '#');
-						field = CryptoApi.GetField(2, completeEvent.Settings, '#');
+						SignerApp.CurrentProfile.zaladujListeCertow(field);
+						accounts = CryptoApi.GetField(1, completeEvent.Description, '#');
+						field = CryptoApi.GetField(2, completeEvent.Description, '#');
 						if (field.Length > 0)
 						{
 							parts = field.Split(new char[] { ';' });
@@ -458,7 +460,7 @@ namespace App.Signing
 					}
 					else
 					{
-						accounts = completeEvent.Settings;
+						accounts = completeEvent.Description;
 					}
 					if (SignerApp.CurrentProfile.DefaultAccounts != "")
 					{

@@ -52,7 +52,7 @@ namespace App.Signing
                 }
 
             }
-            if (SignerApp.Config.Profile().Count() == 0)
+            if (SignerApp.Config.profile.Count() == 0)
             {
                 this.ContentSource = new Uri("/Nowy_profil.xaml", UriKind.Relative);
             }
@@ -256,6 +256,25 @@ namespace App.Signing
 
 namespace nPodpis.CYLETOR
 {
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
+    public class proxRequest
+    {
+        [global::System.ServiceModel.MessageBodyMemberAttribute(Namespace="CYLETOR_PP", Name="prox", Order=0)]
+        public proxRequestBody Body;
+        
+        public proxRequest()
+        {
+        }
+
+        public proxRequest(proxRequestBody Body)
+        {
+            this.Body = Body;
+        }
+    }
+
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]

@@ -70,7 +70,22 @@ namespace nPodpis
         public bool pokKontrah { get; set; }
 
         [XmlIgnore]
-        public string tKlient { get; set; }
+        public string UserName { get; set; }
+
+        [XmlIgnore]
+        public string UserId { get; set; }
+
+        [XmlIgnore]
+        public string[] Permissions { get; set; }
+
+        [XmlIgnore]
+        public string DefaultAccounts { get; set; }
+
+        [XmlIgnore]
+        public string SelectedAccount { get; set; }
+
+        [XmlIgnore]
+        public bool czyFirma { get; set; }
 
         [XmlIgnore]
         public string UnitName { get; set; }
@@ -90,7 +105,12 @@ namespace nPodpis
             Description = "";
             pokNiezaakceptowane = false;
             pokKontrah = false;
-            tKlient = "";
+            UserName = "";
+            UserId = "";
+            Permissions = new string[0];
+            DefaultAccounts = "";
+            SelectedAccount = "";
+            czyFirma = false;
             UnitName = "";
             UnitNumber = 0;
             tListaJednostek = "";
@@ -112,7 +132,12 @@ namespace nPodpis
             Description = zrodlo.Description;
             pokNiezaakceptowane = zrodlo.pokNiezaakceptowane;
             pokKontrah = zrodlo.pokKontrah;
-            tKlient = "";
+            UserName = "";
+            UserId = "";
+            Permissions = new string[0];
+            DefaultAccounts = "";
+            SelectedAccount = "";
+            czyFirma = false;
             UnitName = "";
             UnitNumber = 0;
             tListaJednostek = "";
