@@ -251,12 +251,15 @@ namespace App.Signing
 		{
 			AppConfig.Zrzut("I.OnNavigatedTo");
 
+			// The load starts first: while it is pending, the filter setters below do not show the
+			// still empty list, which would navigate away from the page.
+			bool czy = LoadDataLastBatche();
+
 			AccountComboBox.SelectedIndex = 0;
 			UnitComboBox.SelectedIndex = 0;
 
 			ClearFiltr();
 
-			bool czy = LoadDataLastBatche();
 			AppConfig.Zrzut("I.Koniec wykonania - OnNavigatedTo");
 		}
 
