@@ -125,16 +125,16 @@ namespace App.Signing
 
         public static string txtKomunikat => WPF.Txt("txtKomunikat");
         public static string txtNieZalogowany => WPF.Txt("txtNieZalogowany");
-        public static string txtBlad => WPF.Txt("txtBlad");
-        public static string txtBladSerwisu => WPF.Txt("txtBladSerwisu");
+        public static string txtBlad => WPF.Txt("ErrorTitle");
+        public static string txtBladSerwisu => WPF.Txt("bladUslugi");
         public static string txtBrakCertyfikatu => WPF.Txt("txtBrakCertyfikatu");
         public static string txtKomunikatPodpisu => WPF.Txt("txtKomunikatPodpisu");
-        public static string TXT_BLAD => WPF.Txt("txtBlad");
+        public static string TXT_BLAD => WPF.Txt("ErrorTitle");
         public static string g_BrakZalogowania => WPF.Txt("txtNieZalogowany");
         public static string g_Grupa => WPF.Txt("g_Grupa");
         public static string g_GrupaSpecjalna => WPF.Txt("g_GrupaSpecjalna");
         public static string g_KodBledu => WPF.Txt("g_KodBledu");
-        public static string g_Message => WPF.Txt("txtBladSerwisu");
+        public static string g_Message => WPF.Txt("bladUslugi");
         public static string g_WszystkieGrupy => WPF.Txt("g_WszystkieGrupy");
 
         public static string msgTxt()
