@@ -123,7 +123,7 @@ namespace App.Signing
             s = "FileVersion=" + SignerApp.wersjaNOE.ToString() + "; ";
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion"))
             {
-                if (key != null && key.GetValue("EditionID") != null)
+                if (key != null && key.GetValue("EditionID") is int)
                 {
                     LOG.Dodaj("Wersja " + ReleaseName((int)key.GetValue("EditionID")));
                     s += ReleaseName((int)key.GetValue("EditionID"));

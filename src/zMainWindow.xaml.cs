@@ -48,7 +48,9 @@ namespace App.Signing
             SignerApp.UpdateIdleTimeout();
             if (SignerApp.czyZalogowany)
             {
-                SignerApp.SignOut(false);
+                // A closing window can't be closed again: SignOut closes it after this close is cancelled.
+                e.Cancel = true;
+                Dispatcher.BeginInvoke(new Action(() => SignerApp.SignOut(false)));
             }
             base.OnClosing(e);
         }
