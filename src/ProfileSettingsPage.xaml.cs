@@ -182,15 +182,15 @@ namespace App.Signing
         /// </summary>
         public string gdzieLog
         {
-            get { return AppConfig.DataPath; }
+            get { return System.IO.Path.GetDirectoryName(System.IO.Path.Combine(AppConfig.DataPath, SignerApp.Config.gdzieLog)); }
 
             set
             {
                 // With a TwoWay TextBox binding left at its default trigger, this runs when the
-                // box loses focus. The new folder is then written to AppConfig and the config file
-                // without any check.
-                AppConfig.DataPath = value;
-                SignerApp.Config.gdzieLog = value;
+                // box loses focus. The new folder then takes the log file and is saved in the config
+                // file without any check.
+                SignerApp.Config.ustawGdzieLog(value);
+                AppConfig.ConfigureLog(SignerApp.Config.gdzieLog, AppConfig.IsDebug);
                 bool b = mc.zapiszCfg();
                 RaisePropertyChanged("radomdme");
             }

@@ -30,6 +30,25 @@ namespace nPodpis.Tests
         }
 
         [Fact]
+        public void ALogFolderSetInTheSettingsStaysWithTheProfilesAfterARestart()
+        {
+            string dane = TestSupport.NewDataFolder();
+            string folder = Directory.CreateDirectory(Path.Combine(dane, "logi")).FullName;
+            nPodpisCfg cfg = new nPodpisCfg();
+            cfg.profile.Add(new Profil("jan/UID1/Firma A/Bank A/opis A"));
+            cfg.ustawGdzieLog(folder);
+            Assert.True(CryptoApi.zapiszCfg(cfg));
+
+            nPodpisCfg read = CryptoApi.wczytajCfg();
+            AppConfig.ConfigureLog(read.gdzieLog, true);
+            AppConfig.LogInfo("po restarcie");
+            AppConfig.IsDebug = false;
+
+            Assert.Equal(new[] { "UID1" }, read.profile.Select(p => p.Uid));
+            Assert.EndsWith(" INFO po restarcie", File.ReadAllText(Path.Combine(folder, "cyletor-nPodpis.log")).TrimEnd());
+        }
+
+        [Fact]
         public void WithoutASavedFileTheStartTakesTheDefaults()
         {
             TestSupport.NewDataFolder();

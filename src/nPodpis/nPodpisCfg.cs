@@ -54,6 +54,14 @@ namespace nPodpis
         }
 
         /// <summary>
+        /// Moves the log file, under the same name, into this folder.
+        /// </summary>
+        public void ustawGdzieLog(string folder)
+        {
+            _gdzieLog = System.IO.Path.Combine(folder, System.IO.Path.GetFileName(_gdzieLog));
+        }
+
+        /// <summary>
         /// Stored as "jakiJezyk" so existing configuration files keep loading.
         /// </summary>
         [XmlElement("jakiJezyk")]
