@@ -93,12 +93,13 @@ namespace App.Signing
             {
                 WidokStartwy();
                 // The list is emptied before the login check, so a user who is not logged in sees
-                // an empty grid and the loading view stays on.
+                // an empty grid once the loading view ends.
                 prCollection.Clear();
                 if (SignerApp.czyZalogowany == false)
                 {
                     MessageBoxResult result = ModernDialog.ShowMessage(SignerApp.txtNieZalogowany, SignerApp.txtKomunikat,
                         MessageBoxButton.OK);
+                    WidokWiadomosci();
                     return false;
                 }
 
@@ -116,6 +117,7 @@ namespace App.Signing
                 MessageBoxResult result = ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad,
                         MessageBoxButton.OK);
                 AppConfig.Log("ProgramStop: " + ex.Message);
+                WidokWiadomosci();
             }
             return true;
         }

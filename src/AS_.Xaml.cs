@@ -91,6 +91,7 @@ namespace App.Signing
                 {
                     MessageBoxResult result = ModernDialog.ShowMessage(SignerApp.txtNieZalogowany, SignerApp.txtKomunikat,
                         MessageBoxButton.OK);
+                    WidokWiadomosci();
                     return false;
                 }
                 int m_zaznaczonaGrupaKontrah_ = SignerApp.m_zaznaczonaGrupaKontrah.id;
@@ -109,6 +110,7 @@ namespace App.Signing
                 MessageBoxResult result = ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad,
                         MessageBoxButton.OK);
                 AppConfig.Log("ProgramStop: " + ex.Message);
+                WidokWiadomosci();
             }
             return true;
         }
@@ -365,6 +367,10 @@ namespace App.Signing
                             {
                                 bool ok = PobranieListyKontrahentow();
                             }
+                        }
+                        else
+                        {
+                            MessageBoxResult result = ModernDialog.ShowMessage("Błąd " + odpKTH + "\n" + txtError, SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
                         }
                     }
                 }

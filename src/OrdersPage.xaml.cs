@@ -179,10 +179,10 @@ namespace App.Signing
             this.ShowProgress();
             kontrahenci.Clear();
 
-            // pusty_kod is not called on this path, so the progress state set above remains.
             if (!SignerApp.czyZalogowany)
             {
                 MessageBoxResult result = ModernDialog.ShowMessage(WPF.Txt("Blad_niezalogowany_korzystasz"), WPF.TextNOE(), MessageBoxButton.OK);
+                pusty_kod();
                 return false;
             }
             string suffix = SignerApp.CurrentProfile.czyFirma ? "firmowego" : "osobistego";

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -182,12 +183,11 @@ namespace App.Signing
 			TransferDocument _obiekt = pDat as TransferDocument;
 			Decimal dOdKwot = 0;
 			Decimal dDoKwot = 0;
-			// The amount is assembled as whole part, comma, fraction, and parsed with the current
-			// culture. For example, "12" and "50" give "12,50", which is 12.50 where the comma is
-			// the decimal separator. When both boxes are empty the text is ",", which does not
-			// parse, so the bound stays 0.
-			bool chkOd = Decimal.TryParse(odKwoty1 + "," + odKwoty2, out dOdKwot);
-			bool chkDo = Decimal.TryParse(doKwoty1 + "," + doKwoty2, out dDoKwot);
+			// The amount is assembled as whole part, point, fraction, and parsed with the invariant
+			// culture. For example, "12" and "50" give "12.50", which is 12.50 in every language.
+			// When both boxes are empty the text is ".", which does not parse, so the bound stays 0.
+			bool chkOd = Decimal.TryParse(odKwoty1 + "." + odKwoty2, NumberStyles.Number, CultureInfo.InvariantCulture, out dOdKwot);
+			bool chkDo = Decimal.TryParse(doKwoty1 + "." + doKwoty2, NumberStyles.Number, CultureInfo.InvariantCulture, out dDoKwot);
 
 			try
 			{
@@ -513,6 +513,7 @@ namespace App.Signing
 				if (!SignerApp.czyZalogowany)
 				{
 					MessageBoxResult ret3 = MessageBox.Show(SignerApp.g_BrakZalogowania, "Otwarcie postępu", MessageBoxButton.OK);
+					ShowResults();
 					ret = false;
 					return ret;
 				}
@@ -536,6 +537,8 @@ namespace App.Signing
 			{
 				MessageBoxResult ret1 = MessageBox.Show(ex.Message, SignerApp.g_Message, MessageBoxButton.OK);
 				AppConfig.Blad("NavigatedTo -innyBlad- " + ex.Message);
+				_blokowanieOstrzezen = false;
+				ShowResults();
 			}
 			// True means a load was attempted, not that it succeeded. The data arrives later in
 			// pobierzPrzelewyAS_Odp.
@@ -785,8 +788,7 @@ namespace App.Signing
           string parametr = string.Concat(tParam);
           if (SignerApp.SignSync(144, parametr, out sOut, out sErrOut))
           {
-            // Only "0" counts as success. Any other value leaves the page unchanged and shows no
-            // message.
+            // Only "0" counts as success. Any other value leaves the page unchanged and is shown.
             if (sErrOut.Equals("0"))
             {
               MessageBoxResult ret = MessageBox.Show("Transakcje zostały pomyślnie podpisane.", "Zakończone pomyślnie", MessageBoxButton.OK);
@@ -803,6 +805,10 @@ namespace App.Signing
                 // The reload drops the signed transfers from the list.
                 bool czy = LoadDataLastBatche();
               }
+            }
+            else
+            {
+              MessageBoxResult ret = MessageBox.Show("Błąd " + sOut + "\n" + sErrOut, "Podpisanie", MessageBoxButton.OK);
             }
           }
         }

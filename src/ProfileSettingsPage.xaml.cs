@@ -310,7 +310,7 @@ namespace App.Signing
                 // An unchanged login makes no server call.
                 if (Utils.czyStrNierowne(nowa, SignerApp.CurrentProfile.Code))
                 {
-                    com = Utils.konDwu("NOE DN_profil;nowyLogin=", nowa, ";stary=");
+                    com = Utils.konDwu("NOE DN_profil;nowyLogin=", nowa, ";stary=") + SignerApp.CurrentProfile.Code + ";";
                     try
                     { 
                         if (SignerApp.SignSync(SignerApp.CX_DN_EDIT, com
@@ -407,14 +407,18 @@ namespace App.Signing
             try
             {
                 if (SignerApp.SignSync(SignerApp.CX_DN_EDIT, com
-                    , out input, out msg))
+                    , out input, out msg) && msg.Equals("+OK"))
                 {
-                    // The password boxes are cleared and the confirmation shown only when SignSync
-                    // returns true. If it returns false, the entered values stay in place.
+                    // The password boxes are cleared and the confirmation shown only when the reply
+                    // is exactly "+OK". Otherwise the entered values stay and the reply is shown.
                     OldPasswordBox.Password = "";
                     NewPasswordBox.Password = "";
                     ConfirmPasswordBox.Password = "";
                     MessageBoxResult mr = MessageBox.Show("Has³o zmienione", SignerApp.msgTxt(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                }
+                else
+                {
+                    MessageBoxResult mr = MessageBox.Show("Nie da³o siê zmieniæ has³a: " + msg + "\r\n" + input, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
             }
             catch (Exception ee)
@@ -429,7 +433,7 @@ namespace App.Signing
         {
             String input = "";
             String msg = "";
-            String com = "";
+            String com = Utils.konDwu("NOE DN_usunProfil;login=", SignerApp.CurrentProfile.Code, ";");
             try
             {
                 if (SignerApp.SignSync(SignerApp.CX_DN_EDIT, com
@@ -438,9 +442,13 @@ namespace App.Signing
                     if (msg.Equals("+OK"))
                     {
                         // The local profile is removed and the user signed out only after the
-                        // server replies "+OK". Any other reply leaves everything in place.
+                        // server replies "+OK". Any other reply is shown and changes nothing.
                         mc.usunProfil(SignerApp.CurrentProfile.Uid);
                         SignerApp.SignOut(true);
+                    }
+                    else
+                    {
+                        MessageBoxResult mr = MessageBox.Show("Nie da³o siê usun¹æ loginu: " + msg + "\r\n" + input, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                     }
                 }
             }

@@ -88,7 +88,7 @@ namespace App.Signing
             string result = "";
             try
             {
-                string a = nrAutoryzacji.Substring(2, 2).Trim();
+                string a = nrAutoryzacji.Substring(2, 4).Trim();
                 if (!(a == "0000"))
                 {
                     if (!(a == "0100"))

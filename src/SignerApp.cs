@@ -84,7 +84,8 @@ namespace App.Signing
                 binding.SendTimeout = new TimeSpan(0, 1, 0);
 
                 string plikZCertyfikatem = "client.pfx";
-                cyletorAppCert = new X509Certificate2(File.ReadAllBytes(string.Concat(AppConfig.DataPath, "\\", plikZCertyfikatem)), "<certificate-password>");
+                // The file's password is read from the application's settings (nPodpis.exe.config).
+                cyletorAppCert = new X509Certificate2(File.ReadAllBytes(string.Concat(AppConfig.DataPath, "\\", plikZCertyfikatem)), System.Configuration.ConfigurationManager.AppSettings["hasloCertyfikatu"]);
 
                 bool czyLog = false;
                 string gdzieLog = @"cyletor-nPodpis2.log";
@@ -379,7 +380,7 @@ namespace App.Signing
 
         private bool CheckAntivirus()
         {
-            using (ManagementObjectSearcher moSearcher = new ManagementObjectSearcher("SELECT * FROM AntiVirusProduct"))
+            using (ManagementObjectSearcher moSearcher = new ManagementObjectSearcher(@"root\SecurityCenter2", "SELECT * FROM AntiVirusProduct"))
             using (ManagementObjectCollection produkty = moSearcher.Get())
             using (var enuAntiVirus = produkty.GetEnumerator())
             {

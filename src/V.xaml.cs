@@ -323,8 +323,8 @@ namespace App.Signing
 			Busy();
 
 			string myUrl = SignerApp.czyAntywirus ? "https://www.signer.example/cgi-bin/nPodpis2.pl" : "http://localhost:5128/cgi-bin/nPodpis2.pl";
-			// The request is the hash, then "?passwd=", then the endpoint chosen by czyAntywirus.
-			string request = string.Concat(passwd, "?passwd=", myUrl);
+			// The request is the endpoint chosen by czyAntywirus, then "?passwd=", then the hash.
+			string request = string.Concat(myUrl, "?passwd=", passwd);
 
 			bool ok = SignerApp.SignAsyncWithProfile(newProfil, 1, request, new SignerApp.CompletedHandler(czyZalogowanyAS_Odp));
 
