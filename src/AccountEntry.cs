@@ -88,12 +88,11 @@ namespace App.Signing
                 string text = "";
                 // The date and user are shown only when the user string is longer than the
                 // threshold from the key table; otherwise a fixed resource text is returned.
-                if (InstanceHolder239.bgr(op.brg(this)) > ResourceKeys.aat(1644))
+                if (ktoModyfikowal.Length > ResourceKeys.aat(1644))
                 {
-                    DateTime modified = InstanceHolder229.bfu(this);
-                    // The formatted date, a separator from the helper and the user name are
-                    // concatenated in that order.
-                    text = InstanceHolder017.anw(InstanceHolder042.aqc(ref modified, ResourceStore.abd(14932)), InstanceHolder050.aqu(), op.brg(this));
+                    // The formatted date, a new line and the user name are concatenated in that
+                    // order.
+                    text = string.Concat(dataModyfikacji.ToString(ResourceStore.abd(14932)), Environment.NewLine, ktoModyfikowal);
                 }
                 else
                 {
@@ -112,21 +111,21 @@ namespace App.Signing
                 string text = "";
                 // The first pair of names is joined with a resource separator when either part is
                 // longer than its threshold, so one empty part still gives a name.
-                if (InstanceHolder239.bgr(si.caa(this)) > ResourceKeys.aat(1648) || InstanceHolder239.bgr(InstanceHolder004.ams(this)) > ResourceKeys.aat(1652))
+                if (Name1.Length > ResourceKeys.aat(1648) || Name2.Length > ResourceKeys.aat(1652))
                 {
-                    text = InstanceHolder017.anw(si.caa(this), ResourceStore.abd(563), InstanceHolder004.ams(this));
+                    text = string.Concat(Name1, ResourceStore.abd(563), Name2);
                 }
                 // The second pair is appended on a new segment only when either part is long
                 // enough; when neither first-pair part is, the result starts from an empty string.
-                if (InstanceHolder239.bgr(mv.bni(this)) > ResourceKeys.aat(1656) || InstanceHolder239.bgr(InstanceHolder064.arx(this)) > ResourceKeys.aat(1660))
+                if (Name3.Length > ResourceKeys.aat(1656) || Name4.Length > ResourceKeys.aat(1660))
                 {
-                    string[] parts = ri.bxu(ResourceKeys.aat(1664));
+                    string[] parts = new string[ResourceKeys.aat(1664)];
                     parts[ResourceKeys.aat(1668)] = text;
-                    parts[ResourceKeys.aat(1672)] = InstanceHolder050.aqu();
-                    parts[ResourceKeys.aat(1676)] = mv.bni(this);
+                    parts[ResourceKeys.aat(1672)] = Environment.NewLine;
+                    parts[ResourceKeys.aat(1676)] = Name3;
                     parts[ResourceKeys.aat(1680)] = ResourceStore.abd(563);
-                    parts[ResourceKeys.aat(1684)] = InstanceHolder064.arx(this);
-                    text = InstanceHolder147.aza(parts);
+                    parts[ResourceKeys.aat(1684)] = Name4;
+                    text = string.Concat(parts);
                 }
                 // The result is empty when all four name parts are at or below their thresholds.
                 return text;
@@ -153,7 +152,7 @@ namespace App.Signing
                 do
                 {
                     previous = current;
-                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)InstanceHolder095.auq(previous, value);
+                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, value);
                     current = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, combined, previous);
                 }
                 while ((object)current != (object)previous);
@@ -165,7 +164,7 @@ namespace App.Signing
                 do
                 {
                     previous = current;
-                    PropertyChangedEventHandler reduced = (PropertyChangedEventHandler)no.bpb(previous, value);
+                    PropertyChangedEventHandler reduced = (PropertyChangedEventHandler)Delegate.Remove(previous, value);
                     current = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, reduced, previous);
                 }
                 while ((object)current != (object)previous);
@@ -177,29 +176,24 @@ namespace App.Signing
         /// </summary>
         public override string ToString()
         {
-            string[] parts = ri.bxu(ResourceKeys.aat(1752));
+            string[] parts = new string[ResourceKeys.aat(1752)];
             parts[ResourceKeys.aat(1756)] = ResourceStore.abd(14534);
-            int index = ResourceKeys.aat(1760);
-            int number = InstanceHolder094.auo(this);
-            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1760)] = id.ToString();
             parts[ResourceKeys.aat(1764)] = ResourceStore.abd(15029);
-            parts[ResourceKeys.aat(1768)] = rp.bym(this);
+            parts[ResourceKeys.aat(1768)] = opis;
             parts[ResourceKeys.aat(1772)] = ResourceStore.abd(15044);
-            parts[ResourceKeys.aat(1776)] = si.caa(this);
+            parts[ResourceKeys.aat(1776)] = Name1;
             parts[ResourceKeys.aat(1780)] = ResourceStore.abd(15063);
-            parts[ResourceKeys.aat(1784)] = InstanceHolder004.ams(this);
+            parts[ResourceKeys.aat(1784)] = Name2;
             parts[ResourceKeys.aat(1788)] = ResourceStore.abd(15082);
-            parts[ResourceKeys.aat(1792)] = mv.bni(this);
+            parts[ResourceKeys.aat(1792)] = Name3;
             parts[ResourceKeys.aat(1796)] = ResourceStore.abd(15101);
-            parts[ResourceKeys.aat(1800)] = InstanceHolder064.arx(this);
-            index = ResourceKeys.aat(1804);
-            DateTime modified = InstanceHolder229.bfu(this);
+            parts[ResourceKeys.aat(1800)] = Name4;
             // The date uses the same resource format pattern as the transfer document summary.
-            parts[index] = InstanceHolder042.aqc(ref modified, ResourceStore.abd(12086));
+            parts[ResourceKeys.aat(1804)] = dataModyfikacji.ToString(ResourceStore.abd(12086));
             parts[ResourceKeys.aat(1808)] = ResourceStore.abd(15120);
-            parts[ResourceKeys.aat(1812)] = op.brg(this);
-            string ret = InstanceHolder147.aza(parts);
-            return ret;
+            parts[ResourceKeys.aat(1812)] = ktoModyfikowal;
+            return string.Concat(parts);
         }
         /// <summary>
         /// Resets every data field to its default: empty strings, zero id, no selection and

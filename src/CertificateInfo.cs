@@ -17,17 +17,16 @@ namespace App.Signing
             Clear();
         }
         /// <summary>
-        /// Sets each value through helper calls rather than the fields, in this order: certificate
+        /// Sets each value through its property rather than the field, in this order: certificate
         /// reset, serial number, secondary serial number, then the foreign flag.
         /// </summary>
         public CertificateInfo(string serialNumber, string secondarySerialNumber, bool isForeign)
         {
-            // The certificate is set from a shared static value first, so an instance built this
-            // way starts without its own certificate object.
-            InstanceHolder112.awg(this, tr.cca);
-            InstanceHolder202.bdr(this, serialNumber);
-            InstanceHolder037.aps(this, secondarySerialNumber);
-            InstanceHolder142.ayq(this, isForeign);
+            // An instance built this way starts without a certificate object.
+            Certificate = null;
+            SerialNumber = serialNumber;
+            SecondarySerialNumber = secondarySerialNumber;
+            IsForeign = isForeign;
         }
         public X509Certificate2 Certificate
         {

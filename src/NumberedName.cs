@@ -12,9 +12,9 @@ namespace App.Signing
         {
             this.number = number;
             // The name passes through a replacement using a separator from the resource store,
-            // with an empty string as the replacement, before the final conversion.
-            this.name = InstanceHolder074.asu(nf.bof(name, ResourceStore.abd(563), ""));
-            this.label = InstanceHolder074.asu(label);
+            // with an empty string as the replacement.
+            this.name = name.Replace(ResourceStore.abd(563), "");
+            this.label = label;
         }
     }
 }

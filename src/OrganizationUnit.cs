@@ -51,23 +51,16 @@ namespace App.Signing
         {
             // The array size and slot indexes come from the key table, so labels and values must
             // stay at the positions it gives.
-            string[] parts = ri.bxu(ResourceKeys.aat(1608));
+            string[] parts = new string[ResourceKeys.aat(1608)];
             parts[ResourceKeys.aat(1612)] = ResourceStore.abd(14534);
-            int index = ResourceKeys.aat(1616);
-            int number = ua.ccs(this);
-            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1616)] = id.ToString();
             parts[ResourceKeys.aat(1620)] = ResourceStore.abd(14861);
-            parts[ResourceKeys.aat(1624)] = InstanceHolder259.bij(this);
+            parts[ResourceKeys.aat(1624)] = nazwa;
             parts[ResourceKeys.aat(1628)] = ResourceStore.abd(14878);
-            index = ResourceKeys.aat(1632);
-            number = InstanceHolder169.bax(this);
-            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1632)] = ileKontrah.ToString();
             parts[ResourceKeys.aat(1636)] = ResourceStore.abd(14903);
-            index = ResourceKeys.aat(1640);
-            number = InstanceHolder079.atg(this);
-            parts[index] = InstanceHolder179.bbt(ref number);
-            string ret = InstanceHolder147.aza(parts);
-            return ret;
+            parts[ResourceKeys.aat(1640)] = idJednostki.ToString();
+            return string.Concat(parts);
         }
         /// <summary>
         /// Resets every field to its default: empty name and zero numbers.

@@ -17,16 +17,12 @@ namespace App.Signing
 
         static SharedState()
         {
-            // Both streams are first set from a shared static value and then replaced right after,
-            // so only the later assignments take effect.
-            primaryStream = sx.cbb;
-            secondaryStream = sx.cbb;
             maxValue = int.MaxValue;
             minValue = int.MinValue;
-            primaryStream = InstanceHolder016.anu(0);
-            secondaryStream = InstanceHolder016.anu(0);
-            // The lock object comes from a helper call and is created after the streams.
-            lockObject = nh.boj();
+            primaryStream = new MemoryStream(0);
+            secondaryStream = new MemoryStream(0);
+            // The lock object is created after the streams.
+            lockObject = new object();
         }
         public SharedState()
         {

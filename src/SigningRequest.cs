@@ -78,42 +78,29 @@ namespace App.Signing
         {
             // Array sizes and slot positions come from the embedded key table, so labels and
             // values must stay at the indexes it yields.
-            string[] parts = ri.bxu(ResourceKeys.aat(1056));
+            string[] parts = new string[ResourceKeys.aat(1056)];
             parts[ResourceKeys.aat(1060)] = ResourceStore.abd(14156);
-            parts[ResourceKeys.aat(1064)] = InstanceHolder005.amx(this);
+            parts[ResourceKeys.aat(1064)] = opis;
             parts[ResourceKeys.aat(1068)] = ResourceStore.abd(14167);
-            int index = ResourceKeys.aat(1072);
-            int number = mw.bnn(this);
-            // The count is passed by reference to the formatter, so it is copied into a local
-            // first rather than read through the property.
-            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1072)] = id.ToString();
             parts[ResourceKeys.aat(1076)] = ResourceStore.abd(14178);
-            index = ResourceKeys.aat(1080);
-            bool flag = InstanceHolder065.asc(this);
-            parts[index] = rq.byo(ref flag);
+            parts[ResourceKeys.aat(1080)] = zamknieta.ToString();
             parts[ResourceKeys.aat(1084)] = ResourceStore.abd(14203);
-            index = ResourceKeys.aat(1088);
-            number = InstanceHolder230.bfz(this);
-            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1088)] = ileP_doPodpisu.ToString();
             parts[ResourceKeys.aat(1092)] = ResourceStore.abd(14238);
-            parts[ResourceKeys.aat(1096)] = oq.brl(this);
+            parts[ResourceKeys.aat(1096)] = kwota;
             parts[ResourceKeys.aat(1100)] = ResourceStore.abd(14255);
-            index = ResourceKeys.aat(1104);
-            number = ub.ccw(this);
-            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1104)] = ileP_CzesciowoPodpisanych.ToString();
             // The inner summary must be complete here because the outer array only receives the
             // joined string.
-            string ret = InstanceHolder147.aza(parts);
-            string[] outer = ri.bxu(ResourceKeys.aat(1108));
+            string ret = string.Concat(parts);
+            string[] outer = new string[ResourceKeys.aat(1108)];
             outer[ResourceKeys.aat(1112)] = ret;
             outer[ResourceKeys.aat(1116)] = ResourceStore.abd(14312);
-            outer[ResourceKeys.aat(1120)] = InstanceHolder260.bin(this);
+            outer[ResourceKeys.aat(1120)] = data;
             outer[ResourceKeys.aat(1124)] = ResourceStore.abd(14329);
-            index = ResourceKeys.aat(1128);
-            flag = InstanceHolder170.bbb(this);
-            outer[index] = rq.byo(ref flag);
-            ret = InstanceHolder147.aza(outer);
-            return ret;
+            outer[ResourceKeys.aat(1128)] = pewna.ToString();
+            return string.Concat(outer);
         }
         /// <summary>
         /// Resets every field to its default: empty strings, zero counts and false flags.

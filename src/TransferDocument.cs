@@ -233,7 +233,7 @@ namespace App.Signing
                 do
                 {
                     previous = current;
-                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)InstanceHolder095.auq(previous, value);
+                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, value);
                     current = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, combined, previous);
                 }
                 while ((object)current != (object)previous);
@@ -247,7 +247,7 @@ namespace App.Signing
                 do
                 {
                     previous = current;
-                    PropertyChangedEventHandler reduced = (PropertyChangedEventHandler)no.bpb(previous, value);
+                    PropertyChangedEventHandler reduced = (PropertyChangedEventHandler)Delegate.Remove(previous, value);
                     current = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, reduced, previous);
                 }
                 while ((object)current != (object)previous);
@@ -262,45 +262,35 @@ namespace App.Signing
         {
             // Slot counts and indexes come from the embedded key table; labels and values must
             // keep their alternating positions.
-            string[] parts = ri.bxu(ResourceKeys.aat(1380));
+            string[] parts = new string[ResourceKeys.aat(1380)];
             parts[ResourceKeys.aat(1384)] = ResourceStore.abd(14534);
-            int index = ResourceKeys.aat(1388);
-            int number = nk.bor(this);
-            parts[index] = InstanceHolder179.bbt(ref number);
+            parts[ResourceKeys.aat(1388)] = id.ToString();
             parts[ResourceKeys.aat(1392)] = ResourceStore.abd(14541);
-            parts[ResourceKeys.aat(1396)] = qn.bvn(this);
+            parts[ResourceKeys.aat(1396)] = typ;
             parts[ResourceKeys.aat(1400)] = ResourceStore.abd(14554);
-            parts[ResourceKeys.aat(1404)] = sb.bzm(this);
+            parts[ResourceKeys.aat(1404)] = rachNadawcy;
             parts[ResourceKeys.aat(1408)] = ResourceStore.abd(14583);
-            parts[ResourceKeys.aat(1412)] = qu.bwh(this);
+            parts[ResourceKeys.aat(1412)] = Line1;
             parts[ResourceKeys.aat(1416)] = ResourceStore.abd(14614);
-            parts[ResourceKeys.aat(1420)] = ra.bwz(this);
+            parts[ResourceKeys.aat(1420)] = Line2;
             parts[ResourceKeys.aat(1424)] = ResourceStore.abd(14621);
-            parts[ResourceKeys.aat(1428)] = qk.bvd(this);
-            string ret = InstanceHolder147.aza(parts);
-            string[] outer = ri.bxu(ResourceKeys.aat(1432));
+            parts[ResourceKeys.aat(1428)] = Line3;
+            string ret = string.Concat(parts);
+            string[] outer = new string[ResourceKeys.aat(1432)];
             outer[ResourceKeys.aat(1436)] = ret;
             outer[ResourceKeys.aat(1440)] = ResourceStore.abd(14638);
-            index = ResourceKeys.aat(1444);
-            // The amount is copied to a local because the formatter takes it by reference.
-            decimal value = qh.buv(this);
-            outer[index] = InstanceHolder304.bmd(ref value);
+            outer[ResourceKeys.aat(1444)] = kwota.ToString();
             outer[ResourceKeys.aat(1448)] = ResourceStore.abd(14651);
-            outer[ResourceKeys.aat(1452)] = rc.bxf(this);
+            outer[ResourceKeys.aat(1452)] = waluta;
             outer[ResourceKeys.aat(1456)] = ResourceStore.abd(14312);
-            index = ResourceKeys.aat(1460);
-            DateTime moment = ql.bvh(this);
             // The date is formatted with a pattern read from the resource store, so its format
             // depends on that embedded resource.
-            outer[index] = InstanceHolder042.aqc(ref moment, ResourceStore.abd(12086));
+            outer[ResourceKeys.aat(1460)] = data.ToString(ResourceStore.abd(12086));
             outer[ResourceKeys.aat(1464)] = ResourceStore.abd(14670);
-            index = ResourceKeys.aat(1468);
-            bool flag = qw.bwn(this);
-            outer[index] = rq.byo(ref flag);
+            outer[ResourceKeys.aat(1468)] = pewny.ToString();
             outer[ResourceKeys.aat(1472)] = ResourceStore.abd(14687);
-            outer[ResourceKeys.aat(1476)] = rf.bxn(this);
-            ret = InstanceHolder147.aza(outer);
-            return ret;
+            outer[ResourceKeys.aat(1476)] = podpisy;
+            return string.Concat(outer);
         }
         /// <summary>
         /// Resets every data field to its default: empty strings, zero numbers, false flags and
