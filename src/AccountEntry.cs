@@ -88,15 +88,15 @@ namespace App.Signing
                 string text = "";
                 // The date and user are shown only when the user string is longer than the
                 // threshold from the key table; otherwise a fixed resource text is returned.
-                if (ktoModyfikowal.Length > ResourceKeys.aat(1644))
+                if (ktoModyfikowal.Length > ResourceKeys.GetNumber(1644))
                 {
                     // The formatted date, a new line and the user name are concatenated in that
                     // order.
-                    text = string.Concat(dataModyfikacji.ToString(ResourceStore.abd(14932)), Environment.NewLine, ktoModyfikowal);
+                    text = string.Concat(dataModyfikacji.ToString(ResourceStore.GetString(14932)), Environment.NewLine, ktoModyfikowal);
                 }
                 else
                 {
-                    text = ResourceStore.abd(14961);
+                    text = ResourceStore.GetString(14961);
                 }
                 return text;
             }
@@ -111,20 +111,20 @@ namespace App.Signing
                 string text = "";
                 // The first pair of names is joined with a resource separator when either part is
                 // longer than its threshold, so one empty part still gives a name.
-                if (Name1.Length > ResourceKeys.aat(1648) || Name2.Length > ResourceKeys.aat(1652))
+                if (Name1.Length > ResourceKeys.GetNumber(1648) || Name2.Length > ResourceKeys.GetNumber(1652))
                 {
-                    text = string.Concat(Name1, ResourceStore.abd(563), Name2);
+                    text = string.Concat(Name1, ResourceStore.GetString(563), Name2);
                 }
                 // The second pair is appended on a new segment only when either part is long
                 // enough; when neither first-pair part is, the result starts from an empty string.
-                if (Name3.Length > ResourceKeys.aat(1656) || Name4.Length > ResourceKeys.aat(1660))
+                if (Name3.Length > ResourceKeys.GetNumber(1656) || Name4.Length > ResourceKeys.GetNumber(1660))
                 {
-                    string[] parts = new string[ResourceKeys.aat(1664)];
-                    parts[ResourceKeys.aat(1668)] = text;
-                    parts[ResourceKeys.aat(1672)] = Environment.NewLine;
-                    parts[ResourceKeys.aat(1676)] = Name3;
-                    parts[ResourceKeys.aat(1680)] = ResourceStore.abd(563);
-                    parts[ResourceKeys.aat(1684)] = Name4;
+                    string[] parts = new string[ResourceKeys.GetNumber(1664)];
+                    parts[ResourceKeys.GetNumber(1668)] = text;
+                    parts[ResourceKeys.GetNumber(1672)] = Environment.NewLine;
+                    parts[ResourceKeys.GetNumber(1676)] = Name3;
+                    parts[ResourceKeys.GetNumber(1680)] = ResourceStore.GetString(563);
+                    parts[ResourceKeys.GetNumber(1684)] = Name4;
                     text = string.Concat(parts);
                 }
                 // The result is empty when all four name parts are at or below their thresholds.
@@ -137,7 +137,7 @@ namespace App.Signing
         public bool czyZaznaczony
         {
             get { return isSelected; }
-            set { isSelected = value; abu(ResourceStore.abd(14346)); }
+            set { isSelected = value; OnPropertyChanged(ResourceStore.GetString(14346)); }
         }
         /// <summary>
         /// The handler list is updated lock-free: combine against a snapshot and retry with
@@ -176,23 +176,23 @@ namespace App.Signing
         /// </summary>
         public override string ToString()
         {
-            string[] parts = new string[ResourceKeys.aat(1752)];
-            parts[ResourceKeys.aat(1756)] = ResourceStore.abd(14534);
-            parts[ResourceKeys.aat(1760)] = id.ToString();
-            parts[ResourceKeys.aat(1764)] = ResourceStore.abd(15029);
-            parts[ResourceKeys.aat(1768)] = opis;
-            parts[ResourceKeys.aat(1772)] = ResourceStore.abd(15044);
-            parts[ResourceKeys.aat(1776)] = Name1;
-            parts[ResourceKeys.aat(1780)] = ResourceStore.abd(15063);
-            parts[ResourceKeys.aat(1784)] = Name2;
-            parts[ResourceKeys.aat(1788)] = ResourceStore.abd(15082);
-            parts[ResourceKeys.aat(1792)] = Name3;
-            parts[ResourceKeys.aat(1796)] = ResourceStore.abd(15101);
-            parts[ResourceKeys.aat(1800)] = Name4;
+            string[] parts = new string[ResourceKeys.GetNumber(1752)];
+            parts[ResourceKeys.GetNumber(1756)] = ResourceStore.GetString(14534);
+            parts[ResourceKeys.GetNumber(1760)] = id.ToString();
+            parts[ResourceKeys.GetNumber(1764)] = ResourceStore.GetString(15029);
+            parts[ResourceKeys.GetNumber(1768)] = opis;
+            parts[ResourceKeys.GetNumber(1772)] = ResourceStore.GetString(15044);
+            parts[ResourceKeys.GetNumber(1776)] = Name1;
+            parts[ResourceKeys.GetNumber(1780)] = ResourceStore.GetString(15063);
+            parts[ResourceKeys.GetNumber(1784)] = Name2;
+            parts[ResourceKeys.GetNumber(1788)] = ResourceStore.GetString(15082);
+            parts[ResourceKeys.GetNumber(1792)] = Name3;
+            parts[ResourceKeys.GetNumber(1796)] = ResourceStore.GetString(15101);
+            parts[ResourceKeys.GetNumber(1800)] = Name4;
             // The date uses the same resource format pattern as the transfer document summary.
-            parts[ResourceKeys.aat(1804)] = dataModyfikacji.ToString(ResourceStore.abd(12086));
-            parts[ResourceKeys.aat(1808)] = ResourceStore.abd(15120);
-            parts[ResourceKeys.aat(1812)] = ktoModyfikowal;
+            parts[ResourceKeys.GetNumber(1804)] = dataModyfikacji.ToString(ResourceStore.GetString(12086));
+            parts[ResourceKeys.GetNumber(1808)] = ResourceStore.GetString(15120);
+            parts[ResourceKeys.GetNumber(1812)] = ktoModyfikowal;
             return string.Concat(parts);
         }
         /// <summary>
@@ -243,7 +243,7 @@ namespace App.Signing
         /// <summary>
         /// Raises PropertyChanged for the named property.
         /// </summary>
-        private void abu(string nazwa)
+        private void OnPropertyChanged(string nazwa)
         {
             propertyChanged?.Invoke(this, new PropertyChangedEventArgs(nazwa));
         }

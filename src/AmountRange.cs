@@ -16,7 +16,7 @@ namespace App.Signing
         public override string ToString()
         {
             // The text is produced from a resource format string with the two bounds as arguments.
-            return string.Format(ResourceStore.abd(14711), Low, High);
+            return string.Format(ResourceStore.GetString(14711), Low, High);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace App.Signing
             this.number = number;
             // The name passes through a replacement using a separator from the resource store,
             // with an empty string as the replacement.
-            this.name = name.Replace(ResourceStore.abd(563), "");
+            this.name = name.Replace(ResourceStore.GetString(563), "");
             this.label = label;
         }
     }

@@ -51,15 +51,15 @@ namespace App.Signing
         {
             // The array size and slot indexes come from the key table, so labels and values must
             // stay at the positions it gives.
-            string[] parts = new string[ResourceKeys.aat(1608)];
-            parts[ResourceKeys.aat(1612)] = ResourceStore.abd(14534);
-            parts[ResourceKeys.aat(1616)] = id.ToString();
-            parts[ResourceKeys.aat(1620)] = ResourceStore.abd(14861);
-            parts[ResourceKeys.aat(1624)] = nazwa;
-            parts[ResourceKeys.aat(1628)] = ResourceStore.abd(14878);
-            parts[ResourceKeys.aat(1632)] = ileKontrah.ToString();
-            parts[ResourceKeys.aat(1636)] = ResourceStore.abd(14903);
-            parts[ResourceKeys.aat(1640)] = idJednostki.ToString();
+            string[] parts = new string[ResourceKeys.GetNumber(1608)];
+            parts[ResourceKeys.GetNumber(1612)] = ResourceStore.GetString(14534);
+            parts[ResourceKeys.GetNumber(1616)] = id.ToString();
+            parts[ResourceKeys.GetNumber(1620)] = ResourceStore.GetString(14861);
+            parts[ResourceKeys.GetNumber(1624)] = nazwa;
+            parts[ResourceKeys.GetNumber(1628)] = ResourceStore.GetString(14878);
+            parts[ResourceKeys.GetNumber(1632)] = ileKontrah.ToString();
+            parts[ResourceKeys.GetNumber(1636)] = ResourceStore.GetString(14903);
+            parts[ResourceKeys.GetNumber(1640)] = idJednostki.ToString();
             return string.Concat(parts);
         }
         /// <summary>

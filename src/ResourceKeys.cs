@@ -23,7 +23,7 @@ namespace App.Signing
                 tmp = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
                 // If no resource has that name, the stream is null and is passed on unchanged.
                 var stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(tmp);
-                resourceBytes = SharedState.acb(97L, stream);
+                resourceBytes = SharedState.ReadResource(97L, stream);
             }
         }
         public ResourceKeys()
@@ -33,7 +33,7 @@ namespace App.Signing
         /// The key table is hidden and no decoder is written, so no number is found and 0 is
         /// returned; no such resource is in this source.
         /// </summary>
-        internal static int aat(int key)
+        internal static int GetNumber(int key)
         {
             return 0;
         }

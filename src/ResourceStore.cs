@@ -18,7 +18,7 @@ namespace App.Signing
                 byte[] bytes = Convert.FromBase64String(tmp);
                 tmp = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
                 var stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(tmp);
-                resourceBytes = SharedState.acb(97L, stream);
+                resourceBytes = SharedState.ReadResource(97L, stream);
             }
         }
         public ResourceStore()
@@ -28,7 +28,7 @@ namespace App.Signing
         /// The string table is hidden and no decoder is written, so no string is found and null is
         /// returned; no such resource is in this source.
         /// </summary>
-        internal static string abd(int key)
+        internal static string GetString(int key)
         {
             return null;
         }

@@ -32,7 +32,7 @@ namespace App.Signing
         /// tables are hidden and no decoder is written, so the key is not used; no such resource
         /// is in this source.
         /// </summary>
-        internal static byte[] acb(long key, Stream stream)
+        internal static byte[] ReadResource(long key, Stream stream)
         {
             if (stream == null)
             {

@@ -78,28 +78,28 @@ namespace App.Signing
         {
             // Array sizes and slot positions come from the embedded key table, so labels and
             // values must stay at the indexes it yields.
-            string[] parts = new string[ResourceKeys.aat(1056)];
-            parts[ResourceKeys.aat(1060)] = ResourceStore.abd(14156);
-            parts[ResourceKeys.aat(1064)] = opis;
-            parts[ResourceKeys.aat(1068)] = ResourceStore.abd(14167);
-            parts[ResourceKeys.aat(1072)] = id.ToString();
-            parts[ResourceKeys.aat(1076)] = ResourceStore.abd(14178);
-            parts[ResourceKeys.aat(1080)] = zamknieta.ToString();
-            parts[ResourceKeys.aat(1084)] = ResourceStore.abd(14203);
-            parts[ResourceKeys.aat(1088)] = ileP_doPodpisu.ToString();
-            parts[ResourceKeys.aat(1092)] = ResourceStore.abd(14238);
-            parts[ResourceKeys.aat(1096)] = kwota;
-            parts[ResourceKeys.aat(1100)] = ResourceStore.abd(14255);
-            parts[ResourceKeys.aat(1104)] = ileP_CzesciowoPodpisanych.ToString();
+            string[] parts = new string[ResourceKeys.GetNumber(1056)];
+            parts[ResourceKeys.GetNumber(1060)] = ResourceStore.GetString(14156);
+            parts[ResourceKeys.GetNumber(1064)] = opis;
+            parts[ResourceKeys.GetNumber(1068)] = ResourceStore.GetString(14167);
+            parts[ResourceKeys.GetNumber(1072)] = id.ToString();
+            parts[ResourceKeys.GetNumber(1076)] = ResourceStore.GetString(14178);
+            parts[ResourceKeys.GetNumber(1080)] = zamknieta.ToString();
+            parts[ResourceKeys.GetNumber(1084)] = ResourceStore.GetString(14203);
+            parts[ResourceKeys.GetNumber(1088)] = ileP_doPodpisu.ToString();
+            parts[ResourceKeys.GetNumber(1092)] = ResourceStore.GetString(14238);
+            parts[ResourceKeys.GetNumber(1096)] = kwota;
+            parts[ResourceKeys.GetNumber(1100)] = ResourceStore.GetString(14255);
+            parts[ResourceKeys.GetNumber(1104)] = ileP_CzesciowoPodpisanych.ToString();
             // The inner summary must be complete here because the outer array only receives the
             // joined string.
             string ret = string.Concat(parts);
-            string[] outer = new string[ResourceKeys.aat(1108)];
-            outer[ResourceKeys.aat(1112)] = ret;
-            outer[ResourceKeys.aat(1116)] = ResourceStore.abd(14312);
-            outer[ResourceKeys.aat(1120)] = data;
-            outer[ResourceKeys.aat(1124)] = ResourceStore.abd(14329);
-            outer[ResourceKeys.aat(1128)] = pewna.ToString();
+            string[] outer = new string[ResourceKeys.GetNumber(1108)];
+            outer[ResourceKeys.GetNumber(1112)] = ret;
+            outer[ResourceKeys.GetNumber(1116)] = ResourceStore.GetString(14312);
+            outer[ResourceKeys.GetNumber(1120)] = data;
+            outer[ResourceKeys.GetNumber(1124)] = ResourceStore.GetString(14329);
+            outer[ResourceKeys.GetNumber(1128)] = pewna.ToString();
             return string.Concat(outer);
         }
         /// <summary>

@@ -161,7 +161,7 @@ namespace App.Signing
             get { return isSelected; }
             // The field is written before the notification is raised, so handlers that read the
             // property see the new value.
-            set { isSelected = value; aao(ResourceStore.abd(14346)); }
+            set { isSelected = value; OnPropertyChanged(ResourceStore.GetString(14346)); }
         }
         public string nadawca1
         {
@@ -262,34 +262,34 @@ namespace App.Signing
         {
             // Slot counts and indexes come from the embedded key table; labels and values must
             // keep their alternating positions.
-            string[] parts = new string[ResourceKeys.aat(1380)];
-            parts[ResourceKeys.aat(1384)] = ResourceStore.abd(14534);
-            parts[ResourceKeys.aat(1388)] = id.ToString();
-            parts[ResourceKeys.aat(1392)] = ResourceStore.abd(14541);
-            parts[ResourceKeys.aat(1396)] = typ;
-            parts[ResourceKeys.aat(1400)] = ResourceStore.abd(14554);
-            parts[ResourceKeys.aat(1404)] = rachNadawcy;
-            parts[ResourceKeys.aat(1408)] = ResourceStore.abd(14583);
-            parts[ResourceKeys.aat(1412)] = Line1;
-            parts[ResourceKeys.aat(1416)] = ResourceStore.abd(14614);
-            parts[ResourceKeys.aat(1420)] = Line2;
-            parts[ResourceKeys.aat(1424)] = ResourceStore.abd(14621);
-            parts[ResourceKeys.aat(1428)] = Line3;
+            string[] parts = new string[ResourceKeys.GetNumber(1380)];
+            parts[ResourceKeys.GetNumber(1384)] = ResourceStore.GetString(14534);
+            parts[ResourceKeys.GetNumber(1388)] = id.ToString();
+            parts[ResourceKeys.GetNumber(1392)] = ResourceStore.GetString(14541);
+            parts[ResourceKeys.GetNumber(1396)] = typ;
+            parts[ResourceKeys.GetNumber(1400)] = ResourceStore.GetString(14554);
+            parts[ResourceKeys.GetNumber(1404)] = rachNadawcy;
+            parts[ResourceKeys.GetNumber(1408)] = ResourceStore.GetString(14583);
+            parts[ResourceKeys.GetNumber(1412)] = Line1;
+            parts[ResourceKeys.GetNumber(1416)] = ResourceStore.GetString(14614);
+            parts[ResourceKeys.GetNumber(1420)] = Line2;
+            parts[ResourceKeys.GetNumber(1424)] = ResourceStore.GetString(14621);
+            parts[ResourceKeys.GetNumber(1428)] = Line3;
             string ret = string.Concat(parts);
-            string[] outer = new string[ResourceKeys.aat(1432)];
-            outer[ResourceKeys.aat(1436)] = ret;
-            outer[ResourceKeys.aat(1440)] = ResourceStore.abd(14638);
-            outer[ResourceKeys.aat(1444)] = kwota.ToString();
-            outer[ResourceKeys.aat(1448)] = ResourceStore.abd(14651);
-            outer[ResourceKeys.aat(1452)] = waluta;
-            outer[ResourceKeys.aat(1456)] = ResourceStore.abd(14312);
+            string[] outer = new string[ResourceKeys.GetNumber(1432)];
+            outer[ResourceKeys.GetNumber(1436)] = ret;
+            outer[ResourceKeys.GetNumber(1440)] = ResourceStore.GetString(14638);
+            outer[ResourceKeys.GetNumber(1444)] = kwota.ToString();
+            outer[ResourceKeys.GetNumber(1448)] = ResourceStore.GetString(14651);
+            outer[ResourceKeys.GetNumber(1452)] = waluta;
+            outer[ResourceKeys.GetNumber(1456)] = ResourceStore.GetString(14312);
             // The date is formatted with a pattern read from the resource store, so its format
             // depends on that embedded resource.
-            outer[ResourceKeys.aat(1460)] = data.ToString(ResourceStore.abd(12086));
-            outer[ResourceKeys.aat(1464)] = ResourceStore.abd(14670);
-            outer[ResourceKeys.aat(1468)] = pewny.ToString();
-            outer[ResourceKeys.aat(1472)] = ResourceStore.abd(14687);
-            outer[ResourceKeys.aat(1476)] = podpisy;
+            outer[ResourceKeys.GetNumber(1460)] = data.ToString(ResourceStore.GetString(12086));
+            outer[ResourceKeys.GetNumber(1464)] = ResourceStore.GetString(14670);
+            outer[ResourceKeys.GetNumber(1468)] = pewny.ToString();
+            outer[ResourceKeys.GetNumber(1472)] = ResourceStore.GetString(14687);
+            outer[ResourceKeys.GetNumber(1476)] = podpisy;
             return string.Concat(outer);
         }
         /// <summary>
@@ -366,7 +366,7 @@ namespace App.Signing
         /// <summary>
         /// Raises PropertyChanged for the named property.
         /// </summary>
-        private void aao(string nazwa)
+        private void OnPropertyChanged(string nazwa)
         {
             propertyChanged?.Invoke(this, new PropertyChangedEventArgs(nazwa));
         }
