@@ -165,7 +165,7 @@ namespace App.Signing
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (string.IsNullOrEmpty(completeEvent.SecondSignature))
+                if (string.IsNullOrEmpty(completeEvent.Session))
                 {
                     AppConfig.Log("Odpowiedz nie zawiera sesji.");
                     SignerApp.SignOut(true);
@@ -173,7 +173,7 @@ namespace App.Signing
                 }
                 // The session is stored only after every check has passed. It is stored before
                 // parsing, so a payload that later fails to parse still renews the session.
-                SignerApp.m_sesja = completeEvent.SecondSignature;
+                SignerApp.m_sesja = completeEvent.Session;
                 if (string.IsNullOrEmpty(completeEvent.Answer))
                 {
                     AppConfig.Log("Odpowiedz zwrócona przez serwis: ");

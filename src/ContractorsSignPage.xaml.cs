@@ -160,14 +160,14 @@ namespace App.Signing
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (string.IsNullOrEmpty(completeEvent.SecondSignature))
+                if (string.IsNullOrEmpty(completeEvent.Session))
                 {
                     AppConfig.Log("Odpowiedz nie zawiera sesji.");
                     SignerApp.SignOut(true);
                     return;
                 }
                
-                SignerApp.m_sesja = completeEvent.SecondSignature;
+                SignerApp.m_sesja = completeEvent.Session;
 
                 if (string.IsNullOrEmpty(completeEvent.Answer))
                 {

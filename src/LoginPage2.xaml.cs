@@ -395,7 +395,7 @@ namespace App.Signing
 				int version = 0;
 				// The session and profile are stored before the response is parsed. The saved UID
 				// and page offset make the next login page reopen with this profile selected.
-				SignerApp.m_sesja = completeEvent.SecondSignature;
+				SignerApp.m_sesja = completeEvent.Session;
 				SignerApp.CurrentProfile.CopyFrom(newProfil);
 				SignerApp.m_lastProfUid = newProfil.Uid;
 				SignerApp.m_lastShift = posX;

@@ -313,7 +313,7 @@ namespace nPodpis.CYLETOR
         public string Answer;
         
         [System.Runtime.Serialization.DataMemberAttribute(Name="_s2", EmitDefaultValue=false, Order=4)]
-        public string SecondSignature;
+        public string Session;
 
         public proxResponseBody()
         {
@@ -325,7 +325,7 @@ namespace nPodpis.CYLETOR
             this.Outcome = _wyn;
             this._opis = _opis;
             this.Answer = _odp;
-            this.SecondSignature = _s2;
+            this.Session = _s2;
         }
     }
 
@@ -342,7 +342,7 @@ namespace nPodpis.CYLETOR
         public string BidCode;
         
         [System.Runtime.Serialization.DataMemberAttribute(Name="_s1", EmitDefaultValue=false, Order=2)]
-        public string FirstSignature;
+        public string Session;
         
         [System.Runtime.Serialization.DataMemberAttribute(Name="_kom", Order=3)]
         public int MessageCode;
@@ -358,7 +358,7 @@ namespace nPodpis.CYLETOR
         {
             this._udid = _udid;
             this.BidCode = _bid;
-            this.FirstSignature = _s1;
+            this.Session = _s1;
             this.MessageCode = _kom;
             this.Question = _pyt;
         }
@@ -397,7 +397,7 @@ namespace nPodpis.CYLETOR {
             }
         }
         
-        public string SecondSignature {
+        public string Session {
             get {
                 this.RaiseExceptionIfNecessary();
                 return ((string)(this.results[3]));
@@ -453,14 +453,14 @@ namespace nPodpis.CYLETOR {
             inValue.Body = new proxRequestBody();
             inValue.Body._udid = _udid;
             inValue.Body.BidCode = _bid;
-            inValue.Body.FirstSignature = _s1;
+            inValue.Body.Session = _s1;
             inValue.Body.MessageCode = _kom;
             inValue.Body.Question = _pyt;
             proxResponse retVal = ((CYLETOR_PPSoap)(this)).prox(inValue);
             _wyn = retVal.Body.Outcome;
             _opis = retVal.Body._opis;
             _odp = retVal.Body.Answer;
-            _s2 = retVal.Body.SecondSignature;
+            _s2 = retVal.Body.Session;
             return retVal.Body.proxResult;
         }
         
@@ -475,7 +475,7 @@ namespace nPodpis.CYLETOR {
             inValue.Body = new proxRequestBody();
             inValue.Body._udid = _udid;
             inValue.Body.BidCode = _bid;
-            inValue.Body.FirstSignature = _s1;
+            inValue.Body.Session = _s1;
             inValue.Body.MessageCode = _kom;
             inValue.Body.Question = _pyt;
             return ((CYLETOR_PPSoap)(this)).Beginprox(inValue, callback, asyncState);
@@ -492,7 +492,7 @@ namespace nPodpis.CYLETOR {
             _wyn = retVal.Body.Outcome;
             _opis = retVal.Body._opis;
             _odp = retVal.Body.Answer;
-            _s2 = retVal.Body.SecondSignature;
+            _s2 = retVal.Body.Session;
             return retVal.Body.proxResult;
         }
         

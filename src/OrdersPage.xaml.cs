@@ -250,7 +250,7 @@ namespace App.Signing
                     return;
                 }
 
-                else if (string.IsNullOrEmpty(completeEvent.SecondSignature))
+                else if (string.IsNullOrEmpty(completeEvent.Session))
                 {
                     AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp: pusta sesja");
                     SignerApp.SignOut(false);
@@ -259,7 +259,7 @@ namespace App.Signing
 
                 // The session is stored even when status is empty. In that case no order or
                 // products are parsed.
-                SignerApp.m_sesja = completeEvent.SecondSignature;
+                SignerApp.m_sesja = completeEvent.Session;
 
                 if (!string.IsNullOrEmpty(completeEvent.Answer))
                 {

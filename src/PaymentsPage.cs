@@ -594,7 +594,7 @@ namespace App.Signing
 					SignerApp.SignOut(true);
 					return;
 				}
-				else if (string.IsNullOrEmpty(completeEvent.SecondSignature))
+				else if (string.IsNullOrEmpty(completeEvent.Session))
 				{
 					AppConfig.Blad("E146: Brak sesji");
 					SignerApp.SignOut(true);
@@ -604,7 +604,7 @@ namespace App.Signing
 				{
 					// The session from a successful reply is stored even when it lists no
 					// transfers.
-					SignerApp.m_sesja = completeEvent.SecondSignature;
+					SignerApp.m_sesja = completeEvent.Session;
 					if (string.IsNullOrEmpty(completeEvent.Answer))
 					{
 						AppConfig.Blad("E146: Brak przelewów dla grupy: " + Convert.ToString(SignerApp.m_zaznaczonaGrupa.id));
