@@ -14,7 +14,7 @@ namespace App.Signing
 
 		private void pgKod_Loaded(object sender, RoutedEventArgs e)
 		{
-			bool FocusPassTB = codeTextBox.Focus();
+			codeTextBox.Focus();
 		}
 
 		private void btn_ok_Click(object sender, RoutedEventArgs e)

@@ -28,7 +28,7 @@ namespace App.Signing
         public void OnNavigatedTo(FirstFloor.ModernUI.Windows.Navigation.NavigationEventArgs e)
         {
             DebugLog.Write(nameof(OnNavigatedTo));
-            bool result = PobGrupyKontrah();
+            PobGrupyKontrah();
         }
 
         public void OnFragmentNavigation(FirstFloor.ModernUI.Windows.Navigation.FragmentNavigationEventArgs e)
@@ -77,7 +77,7 @@ namespace App.Signing
             // stops a second overlapping fetch.
             if (LoadingRing.Visibility != Visibility.Visible)
             {
-                bool result = PobGrupyKontrah();
+                PobGrupyKontrah();
             }
         }
 
@@ -97,7 +97,7 @@ namespace App.Signing
                 prCollection.Clear();
                 if (SignerApp.czyZalogowany == false)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(SignerApp.txtNieZalogowany, SignerApp.txtKomunikat,
+                    ModernDialog.ShowMessage(SignerApp.txtNieZalogowany, SignerApp.txtKomunikat,
                         MessageBoxButton.OK);
                     WidokWiadomosci();
                     return false;
@@ -107,14 +107,14 @@ namespace App.Signing
                 // called here to hide the loading view and leave the empty page.
                 if (!SignerApp.SignAsync(1, "", new SignerApp.CompletedHandler(pobierzGrupyKontrahAS_Odp)))
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(SignerApp.txtBlad, SignerApp.txtKomunikat,
+                    ModernDialog.ShowMessage(SignerApp.txtBlad, SignerApp.txtKomunikat,
                         MessageBoxButton.OK);
                     AppConfig.Log("ProgramStop"); WidokWiadomosci();
                 }
             }
             catch (Exception ex)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad,
+                ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad,
                         MessageBoxButton.OK);
                 AppConfig.Log("ProgramStop: " + ex.Message);
                 WidokWiadomosci();
@@ -138,14 +138,14 @@ namespace App.Signing
                 OrganizationUnit objGrKnt = new OrganizationUnit();
                 if (completeEvent.Error != null)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(SignerApp.txtBlad, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
+                    ModernDialog.ShowMessage(SignerApp.txtBlad, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz sparsowana: Wystąpił błąd: " + completeEvent.Error.Message);
                     SignerApp.SignOut(true);
                     return;
                 }
                 if (completeEvent.Outcome == 1)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage("Weryfikacja sesji, zakończona z wynikiem: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
+                    ModernDialog.ShowMessage("Weryfikacja sesji, zakończona z wynikiem: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz sparsowana: Weryfikacja sesji, zakończona z wynikiem: nr :" + SignerApp.SessionErrorNumber + " opis: " + completeEvent.Description);
                     SignerApp.SignOut(true);
                     return;
@@ -153,14 +153,14 @@ namespace App.Signing
                 if (completeEvent.Outcome != 0)
                 {
                     int errStatus1 = completeEvent.Outcome;
-                    MessageBoxResult result = ModernDialog.ShowMessage(errStatus1 + " opis: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
+                    ModernDialog.ShowMessage(errStatus1 + " opis: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz sparsowana: Wystąpił błąd WS: nr :" + completeEvent.Outcome + " opis: " + completeEvent.Description);
                     SignerApp.SignOut(true);
                     return;
                 }
                 if (completeEvent.Answer == null)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage("Serwis nie zwrócił danych.", SignerApp.txtKomunikat, MessageBoxButton.OK);
+                    ModernDialog.ShowMessage("Serwis nie zwrócił danych.", SignerApp.txtKomunikat, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz nie zawiera żadnych danych.");
                     SignerApp.SignOut(true);
                     return;
@@ -217,7 +217,7 @@ namespace App.Signing
             }
             catch (Exception ex)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad, MessageBoxButton.OK);
+                ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad, MessageBoxButton.OK);
                 AppConfig.Log("Bład sparsowania: " + ex.Message);
             }
             // This runs on success and on any parse failure. With an empty list it navigates to

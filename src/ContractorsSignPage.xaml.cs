@@ -47,7 +47,7 @@ namespace App.Signing
         public void OnNavigatedTo(FirstFloor.ModernUI.Windows.Navigation.NavigationEventArgs e)
         {
             DebugLog.Write(nameof(OnNavigatedTo));
-            bool result = PobranieListyKontrahentow();
+            PobranieListyKontrahentow();
         }
 
         public void OnFragmentNavigation(FirstFloor.ModernUI.Windows.Navigation.FragmentNavigationEventArgs e)
@@ -69,7 +69,7 @@ namespace App.Signing
         {
             if (LoadingRing.Visibility != Visibility.Visible)
             {
-                bool result = PobranieListyKontrahentow();
+                PobranieListyKontrahentow();
             }
         }
 
@@ -89,7 +89,7 @@ namespace App.Signing
 
                 if (SignerApp.czyZalogowany == false)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(SignerApp.txtNieZalogowany, SignerApp.txtKomunikat,
+                    ModernDialog.ShowMessage(SignerApp.txtNieZalogowany, SignerApp.txtKomunikat,
                         MessageBoxButton.OK);
                     WidokWiadomosci();
                     return false;
@@ -99,7 +99,7 @@ namespace App.Signing
 
                 if (!SignerApp.SignAsync(2, tempId, new SignerApp.CompletedHandler(pobierzKontrahAS_Odp)))
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(SignerApp.txtBlad, SignerApp.txtKomunikat,
+                    ModernDialog.ShowMessage(SignerApp.txtBlad, SignerApp.txtKomunikat,
                         MessageBoxButton.OK);
                     AppConfig.Log("ProgramStop");
                     WidokWiadomosci();
@@ -107,7 +107,7 @@ namespace App.Signing
             }
             catch (Exception ex)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad,
+                ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad,
                         MessageBoxButton.OK);
                 AppConfig.Log("ProgramStop: " + ex.Message);
                 WidokWiadomosci();
@@ -129,7 +129,7 @@ namespace App.Signing
                 AccountEntry obiektKontrah = new AccountEntry();
                 if (completeEvent.Error != null)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(SignerApp.txtBlad, SignerApp.txtBladSerwisu,
+                    ModernDialog.ShowMessage(SignerApp.txtBlad, SignerApp.txtBladSerwisu,
                         MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz sparsowana:" + completeEvent.Error.Message);
                     SignerApp.SignOut(true);
@@ -137,7 +137,7 @@ namespace App.Signing
                 }
                 if (completeEvent.Outcome == 1)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage("Weryfikacja sesji, zakończona z wynikiem: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
+                    ModernDialog.ShowMessage("Weryfikacja sesji, zakończona z wynikiem: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz sparsowana: Weryfikacja sesji, zakończona z wynikiem: nr :" + SignerApp.SessionErrorNumber + " opis: " + completeEvent.Description);
                     SignerApp.SignOut(true);
                     return;
@@ -145,7 +145,7 @@ namespace App.Signing
                 if (completeEvent.Outcome != 0)
                 {
                     int errStatus1 = completeEvent.Outcome;
-                    MessageBoxResult result = ModernDialog.ShowMessage(errStatus1 + " opis: " + completeEvent.Description, SignerApp.txtBladSerwisu,
+                    ModernDialog.ShowMessage(errStatus1 + " opis: " + completeEvent.Description, SignerApp.txtBladSerwisu,
                                             MessageBoxButton.OK);
                     AppConfig.Log("Operacja zakończona błędem: nr :" + completeEvent.Outcome + " opis: " + completeEvent.Description);
                     SignerApp.SignOut(true);
@@ -154,7 +154,7 @@ namespace App.Signing
 
                 if (completeEvent.Answer == null)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage("Serwis nie zwrócił danych.", SignerApp.txtKomunikat,
+                    ModernDialog.ShowMessage("Serwis nie zwrócił danych.", SignerApp.txtKomunikat,
                         MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz nie zawiera żadnych danych.");
                     SignerApp.SignOut(true);
@@ -209,7 +209,7 @@ namespace App.Signing
             }
             catch (Exception ex)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad,
+                ModernDialog.ShowMessage(ex.Message, SignerApp.txtBlad,
                         MessageBoxButton.OK);
 
                 AppConfig.Log("Bład sparsowania: " + ex.Message);
@@ -308,7 +308,7 @@ namespace App.Signing
             }
             if (zaznKnt.Length > 0)
             {
-                bool ok = PodpiszOdpowiedz(zaznKnt, grKnt, czyWszystkie);
+                PodpiszOdpowiedz(zaznKnt, grKnt, czyWszystkie);
             }
         }
 
@@ -324,14 +324,14 @@ namespace App.Signing
             string odpKTHSignIn = "";
             if (System.Linq.Enumerable.Count(SignerApp.CurrentProfile.tListaCertow) == 0)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage("Nie posiadasz certyfikatow do ich podpisania", SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
+                ModernDialog.ShowMessage("Nie posiadasz certyfikatow do ich podpisania", SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
                 return false;
             }
 
             CertificateInfo cer = cryptoApi.SelectCertificate(SignerApp.CurrentProfile.tListaCertow);
             if (cer == null)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(SignerApp.txtBrakCertyfikatu, SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
+                ModernDialog.ShowMessage(SignerApp.txtBrakCertyfikatu, SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
                 return false;
             }
             
@@ -348,7 +348,7 @@ namespace App.Signing
                     {
                         if (txtError == "OK")
                         {
-                            MessageBoxResult result = ModernDialog.ShowMessage("Podpisano wskazane odpowiedzi", "Komunikat", MessageBoxButton.OK);
+                            ModernDialog.ShowMessage("Podpisano wskazane odpowiedzi", "Komunikat", MessageBoxButton.OK);
                             // After all rows are signed there is nothing left on this page, so it
                             // goes back to the group list. After a partial signing the list is
                             // reloaded so the signed contractors drop out.
@@ -365,18 +365,18 @@ namespace App.Signing
                             }
                             else
                             {
-                                bool ok = PobranieListyKontrahentow();
+                                PobranieListyKontrahentow();
                             }
                         }
                         else
                         {
-                            MessageBoxResult result = ModernDialog.ShowMessage("Błąd " + odpKTH + "\n" + txtError, SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
+                            ModernDialog.ShowMessage("Błąd " + odpKTH + "\n" + txtError, SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
                         }
                     }
                 }
                 catch (Exception ex2)
                 {
-                    MessageBoxResult result2 = ModernDialog.ShowMessage(ex2.Message, SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
+                    ModernDialog.ShowMessage(ex2.Message, SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
                 }
             }
             return false;

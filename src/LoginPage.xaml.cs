@@ -107,7 +107,7 @@ namespace App.Signing
 
             if (reason.Length > 0)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(reason, WPF.TextNOE(), MessageBoxButton.OK);
+                ModernDialog.ShowMessage(reason, WPF.TextNOE(), MessageBoxButton.OK);
                 return;
             }
             AppConfig.LogInfo("LoginPage.Dalej >" + SignerApp.m_udid + "|" + cID + "<");
@@ -120,7 +120,7 @@ namespace App.Signing
                 }
                 catch (Exception ex)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(WPF.Txt("Blad_wniosek2") + "\n" + ex.ToString(), WPF.TextNOE(), MessageBoxButton.OK);
+                    ModernDialog.ShowMessage(WPF.Txt("Blad_wniosek2") + "\n" + ex.ToString(), WPF.TextNOE(), MessageBoxButton.OK);
                     AppConfig.LogError("LoginPage.Dalej 0 " + ex.ToString());
                     return;
                 }
@@ -143,7 +143,7 @@ namespace App.Signing
                 }
                 catch (Exception ex)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(WPF.Txt("Blad_wniosek2") + "\n" + ex.ToString(), WPF.TextNOE(), MessageBoxButton.OK);
+                    ModernDialog.ShowMessage(WPF.Txt("Blad_wniosek2") + "\n" + ex.ToString(), WPF.TextNOE(), MessageBoxButton.OK);
                     AppConfig.LogError("LoginPage.Dalej 1 " + ex.ToString());
                     return;
                 }
@@ -152,7 +152,7 @@ namespace App.Signing
                 // podpis already joins dane and opis.
                 profil = new nPodpis.Profil(loginBox.Text + "/" + cID + "/" + podpis);
                 SignerApp.Config.profile.Add(profil);
-                bool cos = crypto.zapiszCfg();
+                crypto.zapiszCfg();
                 AppConfig.LogInfo("Profil " + profil.Name + "," + profil.Uid + " udid=" + SignerApp.m_udid + "|" + cID);
 
                 b = new BBCodeBlock();
@@ -186,7 +186,7 @@ namespace App.Signing
                 // connection, not only this client.
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(SignerApp.ValidateServerCertificate);
-                int r = client.prox(hash, loginBox.Text, "", 1, "", out wynik, out opis, out dane, out sesja);
+                client.prox(hash, loginBox.Text, "", 1, "", out wynik, out opis, out dane, out sesja);
             }
             catch (Exception ex)
             {
@@ -244,7 +244,7 @@ namespace App.Signing
                 client.ClientCredentials.ClientCertificate.Certificate = SignerApp.cyletorAppCert;
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(SignerApp.ValidateServerCertificate);
-                int r = client.prox(hash, loginBox.Text, "", 2, zapytanie, out wynik, out opis, out dane, out sesja);
+                client.prox(hash, loginBox.Text, "", 2, zapytanie, out wynik, out opis, out dane, out sesja);
             }
             catch (Exception ex)
             {

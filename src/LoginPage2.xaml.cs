@@ -72,11 +72,11 @@ namespace App.Signing
 		{
 			LoadProfile();
 			Ready();
-			bool FocusPassTB = passwordBox.Focus();
+			passwordBox.Focus();
 			if (SignerApp.czyTimeout)
 			{
 				SignerApp.czyTimeout = false;
-				MessageBoxResult result = System.Windows.MessageBox.Show("Upłynął czas bezczynności. użytkownik został wylogowany.", "nPodpis", MessageBoxButton.OK, MessageBoxImage.Information);
+				System.Windows.MessageBox.Show("Upłynął czas bezczynności. użytkownik został wylogowany.", "nPodpis", MessageBoxButton.OK, MessageBoxImage.Information);
 			}
 		}
 
@@ -196,7 +196,7 @@ namespace App.Signing
 			}
 			catch (Exception ex)
 			{
-				var result = System.Windows.MessageBox.Show(ex.Message, Res.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+				System.Windows.MessageBox.Show(ex.Message, Res.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 				AppConfig.LogError(string.Format("Exception:{0}", ex.Message));
 			}
 		}
@@ -237,10 +237,10 @@ namespace App.Signing
 			}
 			catch (Exception ex)
 			{
-				var result = System.Windows.MessageBox.Show(ex.Message, Res.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+				System.Windows.MessageBox.Show(ex.Message, Res.ExceptionTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 				AppConfig.LogError(string.Format("Exception:{0}", ex.Message));
 			}
-			bool FocusPassTB = passwordBox.Focus();
+			passwordBox.Focus();
 		}
 		private void btnStN_Click(object sender, RoutedEventArgs e)
 		{
@@ -258,7 +258,7 @@ namespace App.Signing
 			int myID = 0;
 			// Tags are "1" to "4" in the XAML. A failed parse leaves 0, which SelectProfile raises
 			// to 1.
-			bool result = int.TryParse((string)(sender as ModernButton).Tag, out myID);
+			int.TryParse((string)(sender as ModernButton).Tag, out myID);
 			SelectProfile(myID);
 		}
 
@@ -302,7 +302,7 @@ namespace App.Signing
 			// A profile with an empty PWZ, UID or name is rejected before any password handling.
 			if (newProfil.Code.Length < 1 || newProfil.Uid.Length < 1 || newProfil.Name.Length < 1)
 			{
-				MessageBoxResult result = System.Windows.MessageBox.Show(Res.EmptyProfileFields, Res.AppTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+				System.Windows.MessageBox.Show(Res.EmptyProfileFields, Res.AppTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 				return;
 			};
 			string _passwd = this.passwordBox.Password;
@@ -315,7 +315,7 @@ namespace App.Signing
 			}
 			else
 			{
-				MessageBoxResult result = System.Windows.MessageBox.Show(Res.NoPassword, Res.AppTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+				System.Windows.MessageBox.Show(Res.NoPassword, Res.AppTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 			}
 		}
 		private void RegProfil(string passwd)
@@ -332,7 +332,7 @@ namespace App.Signing
 			// done here.
 			if (!ok)
 			{
-				var result = System.Windows.MessageBox.Show(Res.ConnectionError, Res.ErrorTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+				System.Windows.MessageBox.Show(Res.ConnectionError, Res.ErrorTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 				Ready();
 			}
 		}
@@ -350,14 +350,14 @@ namespace App.Signing
 				if (completeEvent.Error != null)
 				{
 					Ready();
-					var result = System.Windows.MessageBox.Show(Res.ConnectionError, Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+					System.Windows.MessageBox.Show(Res.ConnectionError, Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 					AppConfig.LogError(string.Format("Exception:{0}", completeEvent.Error.Message));
 					return;
 				}
 				if (completeEvent.Result == -1)
 				{
 					Ready();
-					var result = System.Windows.MessageBox.Show(string.Concat(Res.WrongPassword, "\n\n", completeEvent.Answer), Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+					System.Windows.MessageBox.Show(string.Concat(Res.WrongPassword, "\n\n", completeEvent.Answer), Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 					AppConfig.LogError("Login: Niepoprawas wartość hasła.");
 					return;
 				}
@@ -379,7 +379,7 @@ namespace App.Signing
 				if (completeEvent.Result != 0)
 				{
 					Ready();
-					var result = System.Windows.MessageBox.Show(string.Concat(completeEvent.Result.ToString(), "\n\n", completeEvent.Answer), Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+					System.Windows.MessageBox.Show(string.Concat(completeEvent.Result.ToString(), "\n\n", completeEvent.Answer), Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 					AppConfig.LogError(string.Concat("Login: ", completeEvent.Result.ToString(), "\n\n", completeEvent.Answer));
 					return;
 				}
@@ -421,7 +421,7 @@ namespace App.Signing
 				}
 				if (message.Length > 0)
 				{
-					MessageBoxResult result = System.Windows.MessageBox.Show(message, "nPodpis", MessageBoxButton.OK, MessageBoxImage.Information);
+					System.Windows.MessageBox.Show(message, "nPodpis", MessageBoxButton.OK, MessageBoxImage.Information);
 				}
 				try
 				{
@@ -513,7 +513,7 @@ namespace App.Signing
 			}
 			catch (Exception ex)
 			{
-				var result = System.Windows.MessageBox.Show(ex.Message, Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+				System.Windows.MessageBox.Show(ex.Message, Res.ProblemTitle, MessageBoxButton.OK, MessageBoxImage.Information);
 				AppConfig.LogError(string.Format("Exception:{0}", ex.Message));
 			}
 

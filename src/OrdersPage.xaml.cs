@@ -52,7 +52,7 @@ namespace App.Signing
             statusText.Text = SignerApp.CurrentProfile.Name + " " + SignerApp.CurrentProfile.Uid;
             // Every arrival on the page reloads the data. The return value of Odswiez carries no
             // information.
-            bool cos = Odswiez();
+            Odswiez();
         }
 
         public void OnFragmentNavigation(FirstFloor.ModernUI.Windows.Navigation.FragmentNavigationEventArgs e)
@@ -139,7 +139,7 @@ namespace App.Signing
                 {
                     if (pokazOstrzezenie)
                     {
-                        MessageBoxResult result = ModernDialog.ShowMessage("Nie można aktywować pakietu.", "", MessageBoxButton.OK);
+                        ModernDialog.ShowMessage("Nie można aktywować pakietu.", "", MessageBoxButton.OK);
                     }
                     else
                     {
@@ -148,14 +148,14 @@ namespace App.Signing
                 }
                 // Reloads whether or not activation succeeded, so the panels reflect the server
                 // state afterwards.
-                bool cos = Odswiez();
+                Odswiez();
             }
         }
 
         private void btnOdsw_Click(object sender, RoutedEventArgs e)
         {
             SignerApp.UpdateIdleTimeout();
-            bool cos = Odswiez();
+            Odswiez();
         }
 
         private void btnUstawienia_Click(object sender, RoutedEventArgs e)
@@ -181,7 +181,7 @@ namespace App.Signing
 
             if (!SignerApp.czyZalogowany)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(WPF.Txt("Blad_niezalogowany_korzystasz"), WPF.TextNOE(), MessageBoxButton.OK);
+                ModernDialog.ShowMessage(WPF.Txt("Blad_niezalogowany_korzystasz"), WPF.TextNOE(), MessageBoxButton.OK);
                 pusty_kod();
                 return false;
             }
@@ -194,7 +194,7 @@ namespace App.Signing
             // callback does it.
             if (!SignerApp.SignAsync(24, req, new SignerApp.CompletedHandler(czyJestZlecenieAS_Odp)))
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(WPF.Txt("Blad_aktywacji_cyrenix"), WPF.TextNOE(), MessageBoxButton.OK);
+                ModernDialog.ShowMessage(WPF.Txt("Blad_aktywacji_cyrenix"), WPF.TextNOE(), MessageBoxButton.OK);
                 pusty_kod();
             }
             return false;
@@ -218,7 +218,7 @@ namespace App.Signing
                 // pusty_kod.
                 if (completeEvent.Error != null)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(WPF.Txt("Blad_aktywacji_cyrenix"), WPF.TextSTOP(), MessageBoxButton.OK);
+                    ModernDialog.ShowMessage(WPF.Txt("Blad_aktywacji_cyrenix"), WPF.TextSTOP(), MessageBoxButton.OK);
                     AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp " + completeEvent.Error.ToString());
 
                     SignerApp.SignOut(false);
@@ -226,7 +226,7 @@ namespace App.Signing
                 }
                 else if (completeEvent.Outcome == -1)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(WPF.TextASERROR() + " " + completeEvent.Answer, WPF.TextSTOP(), MessageBoxButton.OK);
+                    ModernDialog.ShowMessage(WPF.TextASERROR() + " " + completeEvent.Answer, WPF.TextSTOP(), MessageBoxButton.OK);
                     AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp " + WPF.TextASERROR() + " " + completeEvent.Answer);
 
                     SignerApp.SignOut(false);
@@ -235,7 +235,7 @@ namespace App.Signing
                 else if (completeEvent.Outcome != 0)
                 {
                     int wynik = completeEvent.Outcome;
-                    MessageBoxResult result = ModernDialog.ShowMessage(wynik.ToString() + " " + completeEvent.Answer, WPF.TextSTOP(), MessageBoxButton.OK);
+                    ModernDialog.ShowMessage(wynik.ToString() + " " + completeEvent.Answer, WPF.TextSTOP(), MessageBoxButton.OK);
                     AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp " + wynik.ToString() + " " + completeEvent.Answer);
 
                     SignerApp.SignOut(false);
@@ -244,7 +244,7 @@ namespace App.Signing
 
                 else if (completeEvent.Answer == null)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage("Brak odpowiedzi serwera.", WPF.TextNOE(), MessageBoxButton.OK);
+                    ModernDialog.ShowMessage("Brak odpowiedzi serwera.", WPF.TextNOE(), MessageBoxButton.OK);
                     AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp status >" + completeEvent.Answer + "<");
                     SignerApp.SignOut(false);
                     return;
@@ -311,7 +311,7 @@ namespace App.Signing
             }
             catch (Exception ex2)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(ex2.ToString(), WPF.TextSTOP(), MessageBoxButton.OK);
+                ModernDialog.ShowMessage(ex2.ToString(), WPF.TextSTOP(), MessageBoxButton.OK);
                 AppConfig.LogError("OrdersPage.czyJestZlecenieAS_Odp " + ex2.ToString());
             }
 
@@ -432,14 +432,14 @@ namespace App.Signing
 
             if (SignerApp.CurrentProfile.tListaCertow.Count() == 0)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage("Brak certyfikatu.", WPF.TextWstecz(), MessageBoxButton.OK);
+                ModernDialog.ShowMessage("Brak certyfikatu.", WPF.TextWstecz(), MessageBoxButton.OK);
                 return false;
             }
 
             CertificateInfo c = v.SelectCertificate(SignerApp.CurrentProfile.tListaCertow);
             if (null == c)
             {
-                MessageBoxResult result = ModernDialog.ShowMessage(WPF.Txt("Blad_zly_certyfikat"), WPF.TextWstecz(), MessageBoxButton.OK);
+                ModernDialog.ShowMessage(WPF.Txt("Blad_zly_certyfikat"), WPF.TextWstecz(), MessageBoxButton.OK);
                 return false;
             }
             // An empty signature skips the request and returns false without a message.
@@ -463,13 +463,13 @@ namespace App.Signing
                         }
                         else
                         {
-                            MessageBoxResult result = ModernDialog.ShowMessage("Błąd " + tmpl + "\n" + odp, WPF.TextWstecz(), MessageBoxButton.OK);
+                            ModernDialog.ShowMessage("Błąd " + tmpl + "\n" + odp, WPF.TextWstecz(), MessageBoxButton.OK);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    MessageBoxResult result = ModernDialog.ShowMessage(ex.ToString(), WPF.TextWstecz(), MessageBoxButton.OK);
+                    ModernDialog.ShowMessage(ex.ToString(), WPF.TextWstecz(), MessageBoxButton.OK);
                 }
             }
             return cos;
@@ -477,7 +477,7 @@ namespace App.Signing
 
         private void PokazInformacje(string adres)
         {
-            bool? result = new InfoWindow(adres).ShowDialog();
+            new InfoWindow(adres).ShowDialog();
         }
     }
 }

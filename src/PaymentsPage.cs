@@ -253,7 +253,7 @@ namespace App.Signing
 
 			// The load starts first: while it is pending, the filter setters below do not show the
 			// still empty list, which would navigate away from the page.
-			bool czy = LoadDataLastBatche();
+			LoadDataLastBatche();
 
 			AccountComboBox.SelectedIndex = 0;
 			UnitComboBox.SelectedIndex = 0;
@@ -512,7 +512,7 @@ namespace App.Signing
 				SelectAllCheckBox.IsChecked = false;
 				if (!SignerApp.czyZalogowany)
 				{
-					MessageBoxResult ret3 = MessageBox.Show(SignerApp.g_BrakZalogowania, "Otwarcie postępu", MessageBoxButton.OK);
+					MessageBox.Show(SignerApp.g_BrakZalogowania, "Otwarcie postępu", MessageBoxButton.OK);
 					ShowResults();
 					ret = false;
 					return ret;
@@ -527,7 +527,7 @@ namespace App.Signing
 				tCallParams = HowTp.ToString() + ":*:" + tExtInfo;
 				if (!SignerApp.SignAsync(146, tCallParams, new SignerApp.CompletedHandler(pobierzPrzelewyAS_Odp)))
 				{
-					MessageBoxResult ret2 = MessageBox.Show(SignerApp.g_Message, "Otwarcie postępu", MessageBoxButton.OK);
+					MessageBox.Show(SignerApp.g_Message, "Otwarcie postępu", MessageBoxButton.OK);
 					AppConfig.Blad("NavigatedTo - Blad wykonania API_E146 - chyba brak polaczenia z baza Global!");
 					_blokowanieOstrzezen = false;
           ShowResults();
@@ -535,7 +535,7 @@ namespace App.Signing
 			}
 			catch (Exception ex)
 			{
-				MessageBoxResult ret1 = MessageBox.Show(ex.Message, SignerApp.g_Message, MessageBoxButton.OK);
+				MessageBox.Show(ex.Message, SignerApp.g_Message, MessageBoxButton.OK);
 				AppConfig.Blad("NavigatedTo -innyBlad- " + ex.Message);
 				_blokowanieOstrzezen = false;
 				ShowResults();
@@ -567,14 +567,14 @@ namespace App.Signing
 				// Every failure branch signs the user out and returns without calling ShowResults.
 				if (completeEvent.Error != null)
 				{
-					MessageBoxResult res = MessageBox.Show(SignerApp.g_Message, "E146 - Odpowiedź", MessageBoxButton.OK);
+					MessageBox.Show(SignerApp.g_Message, "E146 - Odpowiedź", MessageBoxButton.OK);
 					AppConfig.Blad("E146 - Odpowiedź: " + completeEvent.Error.Message);
 					SignerApp.SignOut(true);
 					return;
 				}
 				else if (completeEvent.Result == 652)
 				{
-					MessageBoxResult res = MessageBox.Show("E146: " + completeEvent.Description, "E146 - Odpowiedź", MessageBoxButton.OK);
+					MessageBox.Show("E146: " + completeEvent.Description, "E146 - Odpowiedź", MessageBoxButton.OK);
 					AppConfig.Blad("Error E146: " + SignerApp.g_KodBledu + ": " + completeEvent.Description);
 					SignerApp.SignOut(true);
 					return;
@@ -582,14 +582,14 @@ namespace App.Signing
 				else if (completeEvent.Result != 0)
 				{
 					int wynik = completeEvent.Result;
-					MessageBoxResult res = MessageBox.Show(wynik.ToString() + ": " + completeEvent.Description, "E146 - Odpowiedź", MessageBoxButton.OK);
+					MessageBox.Show(wynik.ToString() + ": " + completeEvent.Description, "E146 - Odpowiedź", MessageBoxButton.OK);
 					AppConfig.Blad("wynik z E146: " + wynik.ToString() + ": " + completeEvent.Description);
 					SignerApp.SignOut(true);
 					return;
 				}
 				else if (completeEvent.Answer == null)
 				{
-					MessageBoxResult res = MessageBox.Show("Brak jakiejkolwiek odpowiedzi.", "Otwarcie postępu", MessageBoxButton.OK);
+					MessageBox.Show("Brak jakiejkolwiek odpowiedzi.", "Otwarcie postępu", MessageBoxButton.OK);
 					AppConfig.Blad("E146: Brak jakiejkolwiek odpowiedzi.");
 					SignerApp.SignOut(true);
 					return;
@@ -673,7 +673,7 @@ namespace App.Signing
 			}
 			catch (Exception ex)
 			{
-				MessageBoxResult ret1 = MessageBox.Show(ex.Message, SignerApp.g_Message, MessageBoxButton.OK);
+				MessageBox.Show(ex.Message, SignerApp.g_Message, MessageBoxButton.OK);
 				AppConfig.Blad("pobierzPrzelewyAS_Odp:- Error:" + ex.Message);
 			}
 
@@ -696,7 +696,7 @@ namespace App.Signing
 			var win = System.Windows.Window.GetWindow(this);
 
 			window1.Owner = win;
-			bool? result = window1.ShowDialog();
+			window1.ShowDialog();
 		}
 
     private void btn_Szukaj_Click(object sender, RoutedEventArgs e)
@@ -762,14 +762,14 @@ namespace App.Signing
       int TlistaCertow = SignerApp.CurrentProfile.tListaCertow.Count();
       if (TlistaCertow == 0)
       {
-        MessageBoxResult ret = MessageBox.Show("Brak w systemie zainstalowanych certyfikatów.", "Podpisanie", MessageBoxButton.OK);
+        MessageBox.Show("Brak w systemie zainstalowanych certyfikatów.", "Podpisanie", MessageBoxButton.OK);
         return false;
       }
 
       CertificateInfo certok = _crypto.SelectCertificate(SignerApp.CurrentProfile.tListaCertow);
       if (certok == null)
       {
-        MessageBoxResult ret = MessageBox.Show("Brak prawidłowy certyfikat w liście dostępnych certyfikatów.", "Podpisanie", MessageBoxButton.OK);
+        MessageBox.Show("Brak prawidłowy certyfikat w liście dostępnych certyfikatów.", "Podpisanie", MessageBoxButton.OK);
         return false;
       }
       // An empty signature skips the server call, but the method still returns true.
@@ -791,7 +791,7 @@ namespace App.Signing
             // Only "0" counts as success. Any other value leaves the page unchanged and is shown.
             if (sErrOut.Equals("0"))
             {
-              MessageBoxResult ret = MessageBox.Show("Transakcje zostały pomyślnie podpisane.", "Zakończone pomyślnie", MessageBoxButton.OK);
+              MessageBox.Show("Transakcje zostały pomyślnie podpisane.", "Zakończone pomyślnie", MessageBoxButton.OK);
 
               if (pokazPrzelewy)
               {
@@ -803,18 +803,18 @@ namespace App.Signing
               else
               {
                 // The reload drops the signed transfers from the list.
-                bool czy = LoadDataLastBatche();
+                LoadDataLastBatche();
               }
             }
             else
             {
-              MessageBoxResult ret = MessageBox.Show("Błąd " + sOut + "\n" + sErrOut, "Podpisanie", MessageBoxButton.OK);
+              MessageBox.Show("Błąd " + sOut + "\n" + sErrOut, "Podpisanie", MessageBoxButton.OK);
             }
           }
         }
         catch (Exception ex)
         {
-          MessageBoxResult ret1 = MessageBox.Show(ex.Message, "Podpisanie", MessageBoxButton.OK);
+          MessageBox.Show(ex.Message, "Podpisanie", MessageBoxButton.OK);
         }
       }
       return true;
@@ -851,7 +851,7 @@ namespace App.Signing
 
         if (tFiltrIdgrupaCert.Length > 0)
         {
-          bool ret =PodpisPrzelewy(tFiltrIdgrupaCert, tFiltrIdOdbiorcy, _pokazPrzelewy);
+          PodpisPrzelewy(tFiltrIdgrupaCert, tFiltrIdOdbiorcy, _pokazPrzelewy);
 
         }
       }

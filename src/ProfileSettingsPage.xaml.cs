@@ -64,7 +64,7 @@ namespace App.Signing
                 // saved on every change.
                 AppConfig.IsDebug = value;
                 SignerApp.Config.czyLog = value;
-                bool b = mc.zapiszCfg();
+                mc.zapiszCfg();
                 RaisePropertyChanged("pokzaLogu");
             }
         }
@@ -135,11 +135,11 @@ namespace App.Signing
                     {
                         p.pokNiezaakceptowane = value;
                     }
-                    bool b = mc.zapiszCfg();
+                    mc.zapiszCfg();
                 }
                 catch (Exception e)
                 {
-                    MessageBoxResult mr = MessageBox.Show(Converter.szczegolyBledu(e), SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show(Converter.szczegolyBledu(e), SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
                 RaisePropertyChanged("nccccccc");
             }
@@ -163,11 +163,11 @@ namespace App.Signing
                     {
                         p.pokKontrah = value;
                     }
-                    bool b = mc.zapiszCfg();
+                    mc.zapiszCfg();
                 }
                 catch (Exception e)
                 {
-                    MessageBoxResult mr = MessageBox.Show(Converter.szczegolyBledu(e), SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show(Converter.szczegolyBledu(e), SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
                 RaisePropertyChanged("pokKontrah");
             }
@@ -191,7 +191,7 @@ namespace App.Signing
                 // file without any check.
                 SignerApp.Config.ustawGdzieLog(value);
                 AppConfig.ConfigureLog(SignerApp.Config.gdzieLog, AppConfig.IsDebug);
-                bool b = mc.zapiszCfg();
+                mc.zapiszCfg();
                 RaisePropertyChanged("radomdme");
             }
         }
@@ -329,21 +329,21 @@ namespace App.Signing
                                     p.Code = nowa;
                                     SignerApp.CurrentProfile.Code = nowa;
                                 }
-                                bool b = mc.zapiszCfg();
+                                mc.zapiszCfg();
                             }
                             else
                             {
-                                MessageBoxResult mr = MessageBox.Show("Nie dako zmieniæ nazwy na " + msg, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
+                                MessageBox.Show("Nie dako zmieniæ nazwy na " + msg, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                             }
                         }
                         else
                         {
-                            MessageBoxResult mr = MessageBox.Show("Nie dako zmieniæ nazwy na " + msg + "\r\n" + input, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
+                            MessageBox.Show("Nie dako zmieniæ nazwy na " + msg + "\r\n" + input, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                         }
                     }
                     catch (Exception ee)
                     {
-                        MessageBoxResult mr = MessageBox.Show(Converter.szczegolyBledu(ee), SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
+                        MessageBox.Show(Converter.szczegolyBledu(ee), SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                     }
                 }
             }
@@ -386,7 +386,7 @@ namespace App.Signing
             // An empty blad means every check passed and the request may be sent.
             if (Utils.czyDlzDod(blad) > 0)
             {
-                MessageBoxResult mr = MessageBox.Show(blad, SignerApp.msgTxt(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(blad, SignerApp.msgTxt(), MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
             System.Security.Cryptography.SHA512 hash = Downloader.getSHA512i();
@@ -414,16 +414,16 @@ namespace App.Signing
                     OldPasswordBox.Password = "";
                     NewPasswordBox.Password = "";
                     ConfirmPasswordBox.Password = "";
-                    MessageBoxResult mr = MessageBox.Show("Has³o zmienione", SignerApp.msgTxt(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show("Has³o zmienione", SignerApp.msgTxt(), MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
                 else
                 {
-                    MessageBoxResult mr = MessageBox.Show("Nie da³o siê zmieniæ has³a: " + msg + "\r\n" + input, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show("Nie da³o siê zmieniæ has³a: " + msg + "\r\n" + input, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
             }
             catch (Exception ee)
             {
-                MessageBoxResult mr = MessageBox.Show(Converter.szczegolyBledu(ee), SignerApp.msgTxt(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(Converter.szczegolyBledu(ee), SignerApp.msgTxt(), MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }
         /// <summary>
@@ -448,7 +448,7 @@ namespace App.Signing
                     }
                     else
                     {
-                        MessageBoxResult mr = MessageBox.Show("Nie da³o siê usun¹æ loginu: " + msg + "\r\n" + input, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
+                        MessageBox.Show("Nie da³o siê usun¹æ loginu: " + msg + "\r\n" + input, SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                     }
                 }
             }
@@ -456,7 +456,7 @@ namespace App.Signing
             {
                 // Exceptions from the server call or the local removal are shown to the user, not
                 // rethrown.
-                MessageBoxResult mr = MessageBox.Show(Converter.szczegolyBledu(e), SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(Converter.szczegolyBledu(e), SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }
     }

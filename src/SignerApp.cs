@@ -149,7 +149,7 @@ namespace App.Signing
             {
                 if (!File.Exists(string.Concat(AppConfig.DataPath, "\\", "client.pfx")))
                 {
-                    MessageBoxResult t2 = MessageBox.Show("The certificate was not exported to a file.\nI recommend you to reinstall the program.");
+                    MessageBox.Show("The certificate was not exported to a file.\nI recommend you to reinstall the program.");
                     Application.Current.Shutdown();
                 }
             }
@@ -217,7 +217,7 @@ namespace App.Signing
         {
             try
             {
-                bool czyInfo = SignAsync(0, "", new CompletedHandler(pusta_Odp));
+                SignAsync(0, "", new CompletedHandler(pusta_Odp));
             }
             catch
             {
@@ -291,7 +291,7 @@ namespace App.Signing
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
 
-                int iFoki = cl.prox(m_udid + "/" + CurrentProfile.Uid, CurrentProfile.Code, m_sesja, magic1, textToSign,
+                cl.prox(m_udid + "/" + CurrentProfile.Uid, CurrentProfile.Code, m_sesja, magic1, textToSign,
                     out iStatus,
                     out Status,
                     out Komunikat,

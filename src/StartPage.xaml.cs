@@ -38,7 +38,7 @@ namespace App.Signing
                 b.LinkNavigator.Navigate(new Uri("/Page0.xaml", UriKind.Relative), this, NavigationHelper.FrameSelf);
             }
             catch (Exception ex) {
-                MessageBoxResult result = ModernDialog.ShowMessage(ex.ToString(), WPF.Txt("Blad_TEXT"), MessageBoxButton.OK);
+                ModernDialog.ShowMessage(ex.ToString(), WPF.Txt("Blad_TEXT"), MessageBoxButton.OK);
             }       
         }
     }
