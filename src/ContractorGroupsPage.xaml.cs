@@ -131,7 +131,6 @@ namespace App.Signing
         {
             AppConfig.LogTrace("useExecute");
 
-            TransferDocument xml = new TransferDocument();
             try
             {
                 prCollection.Clear();

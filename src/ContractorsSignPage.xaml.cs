@@ -94,10 +94,7 @@ namespace App.Signing
                     WidokWiadomosci();
                     return false;
                 }
-                int m_zaznaczonaGrupaKontrah_ = SignerApp.m_zaznaczonaGrupaKontrah.id;
-                string tempId = m_zaznaczonaGrupaKontrah_.ToString();
-
-                if (!SignerApp.SignAsync(2, tempId, new SignerApp.CompletedHandler(pobierzKontrahAS_Odp)))
+                if (!SignerApp.SignAsync(2, SignerApp.m_zaznaczonaGrupaKontrah.id.ToString(), new SignerApp.CompletedHandler(pobierzKontrahAS_Odp)))
                 {
                     ModernDialog.ShowMessage(SignerApp.txtBlad, SignerApp.txtKomunikat,
                         MessageBoxButton.OK);

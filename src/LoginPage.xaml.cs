@@ -176,7 +176,6 @@ namespace App.Signing
             string opis = "";
             string dane = "";
             string sesja = "";
-            string returnValue = "";
 
             try
             {
@@ -201,8 +200,7 @@ namespace App.Signing
                 throw new Exception(opis + " (" + wynik + ")");
             }
 
-            returnValue = dane;
-            return returnValue;
+            return dane;
         }
 
         /// <summary>
@@ -216,7 +214,6 @@ namespace App.Signing
             string opis = "";
             string dane = "";
             string sesja = "";
-            string returnValue = "";
             string podpis = "";
 
             SignerApp.CurrentProfile.zaladujListeCertow(wniosek);
@@ -260,8 +257,7 @@ namespace App.Signing
                 throw new Exception(opis + " (" + wynik + ")");
             }
 
-            returnValue = dane + "/" + opis;
-            return returnValue;
+            return dane + "/" + opis;
         }
     }
 }

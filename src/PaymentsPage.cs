@@ -497,15 +497,13 @@ namespace App.Signing
 		{
 			string tExtInfo;
 			string tCallParams;
-			bool ret;
 			try
 			{
 				// Group 0 means no group is chosen, so nothing is requested and the view is left
 				// as it is.
-				if (Convert.ToInt32(SignerApp.m_zaznaczonaGrupa.id) == 0)
+				if (SignerApp.m_zaznaczonaGrupa.id == 0)
 				{
-					ret = false;
-					return ret;
+					return false;
 				}
 				HideResults();
 				prCollection.Clear();
@@ -514,17 +512,15 @@ namespace App.Signing
 				{
 					MessageBox.Show(SignerApp.g_BrakZalogowania, "Otwarcie postępu", MessageBoxButton.OK);
 					ShowResults();
-					ret = false;
-					return ret;
+					return false;
 				}
 				// This is set before the asynchronous call so that the setters do not show stale
 				// results. pobierzPrzelewyAS_Odp clears it. If the call cannot start, it is
 				// cleared here and the results are shown.
 				_blokowanieOstrzezen = true;
 				tExtInfo = SignerApp.CurrentProfile.pokNiezaakceptowane ? "P" : "T";
-				int HowTp = Convert.ToInt32(SignerApp.m_zaznaczonaGrupa.id);
 				// The format is "group:*:P" in m_ASmode and "group:*:T" otherwise.
-				tCallParams = HowTp.ToString() + ":*:" + tExtInfo;
+				tCallParams = SignerApp.m_zaznaczonaGrupa.id.ToString() + ":*:" + tExtInfo;
 				if (!SignerApp.SignAsync(146, tCallParams, new SignerApp.CompletedHandler(pobierzPrzelewyAS_Odp)))
 				{
 					MessageBox.Show(SignerApp.g_Message, "Otwarcie postępu", MessageBoxButton.OK);
@@ -542,8 +538,7 @@ namespace App.Signing
 			}
 			// True means a load was attempted, not that it succeeded. The data arrives later in
 			// pobierzPrzelewyAS_Odp.
-			ret = true;
-			return ret;
+			return true;
 		}
 
 		/// <summary>
@@ -646,13 +641,13 @@ namespace App.Signing
 									// over into the next one.
 									doDodania.RaZeruj();
 								}
-								if (Convert.ToInt32(SignerApp.m_zaznaczonaGrupa.id) == 0)
+								if (SignerApp.m_zaznaczonaGrupa.id == 0)
 									StatusText.Text = SignerApp.g_WszystkieGrupy;
 								else
 								{
 									// A negative group number is shown with the special-group
 									// label.
-									if (Convert.ToInt32(SignerApp.m_zaznaczonaGrupa.id) < 0)
+									if (SignerApp.m_zaznaczonaGrupa.id < 0)
 										StatusText.Text = SignerApp.g_GrupaSpecjalna + " ";
 									else
 										StatusText.Text = SignerApp.g_Grupa + " ";
