@@ -65,7 +65,7 @@ namespace App.Signing
                 AppConfig.IsDebug = value;
                 SignerApp.Config.czyLog = value;
                 mc.zapiszCfg();
-                RaisePropertyChanged("pokzaLogu");
+                RaisePropertyChanged("czyZapisLogu");
             }
         }
 
@@ -101,7 +101,7 @@ namespace App.Signing
                 }
 
                 AppConfig.IsTest = value;
-                RaisePropertyChanged("sssss");
+                RaisePropertyChanged("czyTrybDebug");
             }
         }
 
@@ -141,7 +141,7 @@ namespace App.Signing
                 {
                     MessageBox.Show(Converter.szczegolyBledu(e), SignerApp.TXT_BLAD, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
-                RaisePropertyChanged("nccccccc");
+                RaisePropertyChanged("pokNiezaakceptowane");
             }
         }
 
@@ -192,7 +192,7 @@ namespace App.Signing
                 SignerApp.Config.ustawGdzieLog(value);
                 AppConfig.ConfigureLog(SignerApp.Config.gdzieLog, AppConfig.IsDebug);
                 mc.zapiszCfg();
-                RaisePropertyChanged("radomdme");
+                RaisePropertyChanged("gdzieLog");
             }
         }
         #endregion
