@@ -124,8 +124,8 @@ namespace App.Signing
 
         /// <summary>
         /// Completion handler for request type 1. The checks run in a fixed order: transport error,
-        /// session result (ID 1), any other nonzero ID, null payload, missing session. Each of
-        /// these signs the user out and returns early, skipping WidokWiadomosci.
+        /// session result (SessionErrorNumber), any other nonzero Outcome, null payload, missing
+        /// session. Each of these signs the user out and returns early, skipping WidokWiadomosci.
         /// </summary>
         private void pobierzGrupyKontrahAS_Odp(object sender, nPodpis.CYLETOR.proxCompletedEventArgs completeEvent)
         {
@@ -142,7 +142,7 @@ namespace App.Signing
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (completeEvent.Outcome == 1)
+                if (completeEvent.Outcome == SignerApp.SessionErrorNumber)
                 {
                     ModernDialog.ShowMessage("Weryfikacja sesji, zakończona z wynikiem: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz sparsowana: Weryfikacja sesji, zakończona z wynikiem: nr :" + SignerApp.SessionErrorNumber + " opis: " + completeEvent.Description);

@@ -23,7 +23,7 @@ namespace App.Signing
 
         private CryptoApi cryptoApi;
         /// <summary>
-        /// Set while code changes many Wskazany flags at once, so the per-row Checked/Unchecked
+        /// Set while code changes many czyZaznaczony flags at once, so the per-row Checked/Unchecked
         /// handlers do not recount on every row.
         /// </summary>
         private bool programaticCheck = false;
@@ -132,7 +132,7 @@ namespace App.Signing
                     SignerApp.SignOut(true);
                     return;
                 }
-                if (completeEvent.Outcome == 1)
+                if (completeEvent.Outcome == SignerApp.SessionErrorNumber)
                 {
                     ModernDialog.ShowMessage("Weryfikacja sesji, zakończona z wynikiem: " + completeEvent.Description, SignerApp.txtBladSerwisu, MessageBoxButton.OK);
                     AppConfig.Log("Odpowiedz sparsowana: Weryfikacja sesji, zakończona z wynikiem: nr :" + SignerApp.SessionErrorNumber + " opis: " + completeEvent.Description);
@@ -248,14 +248,14 @@ namespace App.Signing
 
         private void CheckBoxAll_Unchecked(object sender, RoutedEventArgs e)
         {
-            CheckBoxAll_nDesck();
+            OdznaczWszystkie();
         }
 
         /// <summary>
         /// Unticking the header clears every row in prCollection. Setting IsChecked to false again
         /// here is harmless, because WPF does not raise Unchecked when the value does not change.
         /// </summary>
-        private void CheckBoxAll_nDesck()
+        private void OdznaczWszystkie()
         {
             programaticCheck = true;
             SelectAllCheckBox.IsChecked = false;
@@ -318,7 +318,7 @@ namespace App.Signing
         {
             string odpKTH = "";
             string txtError = "";
-            string odpKTHSignIn = "";
+            string podpis = "";
             if (System.Linq.Enumerable.Count(SignerApp.CurrentProfile.tListaCertow) == 0)
             {
                 ModernDialog.ShowMessage("Nie posiadasz certyfikatow do ich podpisania", SignerApp.txtKomunikatPodpisu, MessageBoxButton.OK);
@@ -332,14 +332,14 @@ namespace App.Signing
                 return false;
             }
             
-            odpKTHSignIn = cryptoApi.SignText(cer, grKnt);
+            podpis = cryptoApi.SignText(cer, grKnt);
             // An empty signature means signing did not produce output, so nothing is sent and no
             // message is shown.
-            if (odpKTHSignIn.Length > 0)
+            if (podpis.Length > 0)
             {
                 try
                 {
-                    string dane = kntId + "|" + cer.SerialNumber + "|" + odpKTHSignIn;
+                    string dane = kntId + "|" + cer.SerialNumber + "|" + podpis;
 
                     if (SignerApp.SignSync(3, dane, out odpKTH, out txtError))
                     {
