@@ -21,7 +21,7 @@ namespace App.Signing
         /// Bound once as orderGrid.ItemsSource in the constructor. It is cleared and refilled in
         /// place rather than replaced, so the grid keeps tracking the same collection.
         /// </summary>
-        private ObservableCollection<SigningRequest> kontrahenci = new ObservableCollection<SigningRequest>();
+        private ObservableCollection<SigningRequest> zlecenia = new ObservableCollection<SigningRequest>();
         private string adres = "";
         private Dictionary<string, string> pary = new Dictionary<string, string>();
         /// <summary>
@@ -43,7 +43,7 @@ namespace App.Signing
             // Drops any earlier selection. btn_szczegoly_Click stores a new one before it
             // navigates.
             SignerApp.m_zaznaczonaGrupa.Wyczysc();
-            orderGrid.ItemsSource = kontrahenci;
+            orderGrid.ItemsSource = zlecenia;
         }
 
         public void OnNavigatedTo(NavigationEventArgs e)
@@ -87,7 +87,7 @@ namespace App.Signing
                 }
                 // The destination page is reached by URI alone, so the chosen row is passed
                 // through the shared m_zaznaczonaGrupa and must be stored first.
-                SignerApp.m_zaznaczonaGrupa.ZaznaczKontrahenta(k);
+                SignerApp.m_zaznaczonaGrupa.CopyFrom(k);
 
                 // The BBCodeBlock is created only for its LinkNavigator. FrameSelf with this page
                 // as source navigates the frame that hosts this page.
@@ -177,7 +177,7 @@ namespace App.Signing
         private bool Odswiez()
         {
             this.ShowProgress();
-            kontrahenci.Clear();
+            zlecenia.Clear();
 
             if (!SignerApp.czyZalogowany)
             {
@@ -210,7 +210,7 @@ namespace App.Signing
             orderNumber = "";
             adres_zakupu = "";
             pary.Clear();
-            kontrahenci.Clear();
+            zlecenia.Clear();
             try
             {
                 // Checks run in this order: transport error, wynik -1, any other non-zero wynik,
@@ -268,8 +268,8 @@ namespace App.Signing
                     {
                         // All three values are cut out of status by plain tag search. A missing
                         // tag yields "".
-                        adres = RegExGetValue(odp, "address");
-                        string rest = RegExGetValue(odp, "rest");
+                        adres = WartoscZnacznika(odp, "address");
+                        string rest = WartoscZnacznika(odp, "rest");
                         if (rest.Length > 0)
                         {
                             // rest must have exactly four ';'-separated fields: field 1 is the
@@ -284,7 +284,7 @@ namespace App.Signing
                             }
                         }
 
-                        string products = RegExGetValue(odp, "products");
+                        string products = WartoscZnacznika(odp, "products");
                         if (products.Length > 0)
                         {
                             // A leading "1." is dropped. A one-character value makes Substring(0,
@@ -300,7 +300,7 @@ namespace App.Signing
                                 // through the same check.
                                 if (k.Wczytaj(tok))
                                 {
-                                    kontrahenci.Add(new SigningRequest(tok));
+                                    zlecenia.Add(new SigningRequest(tok));
                                 }
                                 k.Wyczysc();
                             }
@@ -321,7 +321,7 @@ namespace App.Signing
         }
         
         /// <summary>
-        /// Rebuilds panel visibility from orderNumber, adres and kontrahenci. sessionPanel needs a
+        /// Rebuilds panel visibility from orderNumber, adres and zlecenia. sessionPanel needs a
         /// non-empty adres and czyPokazAdres on the profile. The empty message shows only when the
         /// list, order and session panels are all hidden.
         /// </summary>
@@ -358,7 +358,7 @@ namespace App.Signing
             {
                 sessionPanel.Visibility = Visibility.Collapsed;
             }
-            if (kontrahenci.Count() > 0)
+            if (zlecenia.Count() > 0)
             {
                 listPanel.Visibility = Visibility.Visible;
             }
@@ -392,9 +392,9 @@ namespace App.Signing
         /// gives pos 0+6=6 and pos2 9, so the result is "a;b". Returns "" when either tag is
         /// missing or the closing tag comes first.
         /// </summary>
-        private string RegExGetValue(string odp, string tag)
+        private string WartoscZnacznika(string odp, string tag)
         {
-            string cos = "";
+            string wartosc = "";
             int pos = 0;
             int pos2 = 0;
             try
@@ -407,14 +407,14 @@ namespace App.Signing
                     // pos2 equal to pos means an empty element such as "<x></x>", which yields "".
                     if (pos2 > 0 && pos2 >= pos)
                     {
-                        cos = odp.Substring(pos, pos2 - pos);
+                        wartosc = odp.Substring(pos, pos2 - pos);
                     }
                 }
             }
             catch
             {
             }
-            return cos;
+            return wartosc;
         }
 
         /// <summary>
@@ -424,7 +424,7 @@ namespace App.Signing
         /// </summary>
         private bool czyMaAktywacjePakietu()
         {
-            bool cos = false;
+            bool aktywowany = false;
             string tmpl = "";
             string odp = "";
             string wynik = "";
@@ -456,7 +456,7 @@ namespace App.Signing
                     {
                         if (odp.Equals("OK"))
                         {
-                            cos = true;
+                            aktywowany = true;
                             // A tmpl of "firmowego" makes btn_kod_Click show the dialog. Any other
                             // value opens InfoWindow.
                             pokazOstrzezenie = tmpl.Equals("firmowego");
@@ -472,7 +472,7 @@ namespace App.Signing
                     ModernDialog.ShowMessage(ex.ToString(), WPF.TextWstecz(), MessageBoxButton.OK);
                 }
             }
-            return cos;
+            return aktywowany;
         }
 
         private void PokazInformacje(string adres)

@@ -147,7 +147,7 @@ namespace App.Signing
         /// <summary>
         /// Copies all fields of the chosen request into this one.
         /// </summary>
-        public void ZaznaczKontrahenta(SigningRequest k)
+        public void CopyFrom(SigningRequest k)
         {
             description = k.description;
             identifier = k.identifier;

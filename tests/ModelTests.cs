@@ -68,7 +68,7 @@ namespace nPodpis.Tests
         {
             SigningRequest zlecenie = new SigningRequest("Grupa 1|7|false|3|150.00|1|2024-05-20|true");
             SigningRequest wybrana = new SigningRequest();
-            wybrana.ZaznaczKontrahenta(zlecenie);
+            wybrana.CopyFrom(zlecenie);
 
             Assert.Equal(7, wybrana.id);
             Assert.Equal("Grupa 1", wybrana.opis);
