@@ -111,8 +111,8 @@ namespace App.Signing
 			string btnName2 = "";
 			string tbName = "";
 			int i = 0;
-			int myItemRead = 0;
-			string nazwa = "";
+			int wybranaPozycja = 0;
+			string uid = "";
 			prevPageButton.Visibility = Visibility.Collapsed;
 			nextPageButton.Visibility = Visibility.Collapsed;
 
@@ -151,12 +151,12 @@ namespace App.Signing
 					prevPageButton.Visibility = Visibility.Visible;
 				}
 				// Prefer the profile picked on this page, otherwise the one last used to log in.
-				nazwa = newProfil.Uid == "" ? SignerApp.m_lastProfUid : newProfil.Uid;
+				uid = newProfil.Uid == "" ? SignerApp.m_lastProfUid : newProfil.Uid;
 
 				// With nothing remembered, the first slot of the first page is selected.
-				if ((nazwa == "") && (posX == 0))
+				if ((uid == "") && (posX == 0))
 				{
-					myItemRead = 1;
+					wybranaPozycja = 1;
 				}
 				// Slot y shows profile y + posX - 1, so with posX 4, slot A shows the fifth
 				// profile.
@@ -180,18 +180,18 @@ namespace App.Signing
 					{
 						activeBTN.ToolTip = SignerApp.Config.profile[y + posX - 1].nazwaBanku;
 					}
-					if (nazwa != "")
+					if (uid != "")
 					{
-						if (SignerApp.Config.profile[y + posX - 1].Uid == nazwa)
+						if (SignerApp.Config.profile[y + posX - 1].Uid == uid)
 						{
-							myItemRead = y;
+							wybranaPozycja = y;
 						}
 					}
 				}
 				// A remembered profile on another page leaves no slot highlighted here.
-				if (myItemRead > 0)
+				if (wybranaPozycja > 0)
 				{
-					SelectProfile(myItemRead);
+					SelectProfile(wybranaPozycja);
 				}
 			}
 			catch (Exception ex)

@@ -28,7 +28,7 @@ namespace App.Signing
 		private ObservableCollection<KeyValuePair<string, string>> _CmbContentRachunki;
 		public CollectionView ItemsView;
 		private CryptoApi _crypto;
-		private bool HideResultFiltr;
+		private bool PokazFiltr;
 		private bool _blokowanieOstrzezen;
 		private bool _allchk;
 		private string _filtrTekst = string.Empty;
@@ -345,7 +345,7 @@ namespace App.Signing
 				// LoadRachunki treats as every unit.
 				if (SignerApp.CurrentProfile.tListaJednostek.Length > 1)
 				{
-					HideResultFiltr = true;
+					PokazFiltr = true;
 					try
 					{
 						string[] tLista = SignerApp.CurrentProfile.tListaJednostek.Split(';');
@@ -367,14 +367,14 @@ namespace App.Signing
 				}
 				else
 				{
-					HideResultFiltr = false;
+					PokazFiltr = false;
 					AppConfig.Blad("Init_FiltrJednostki_Rachunki: BRAK Jednostek");
 				}
 
 				UnitComboBox.SelectedIndex = 0;
 
 				// The filter panel is shown only when a unit list was found.
-				if (HideResultFiltr)
+				if (PokazFiltr)
 					WarningBorder.Visibility = Visibility.Visible;
 				else
 					WarningBorder.Visibility = Visibility.Hidden;
@@ -615,17 +615,17 @@ namespace App.Signing
 							if (tWynik.Substring(0, 1) == "<")
 							{
 								tWynik = tWynik.Substring(1);
-								List<string> _idPrzelewow = tWynik.Split(new char[] { '>' }).ToList();
-								foreach (var _id in _idPrzelewow)
+								List<string> wpisy = tWynik.Split(new char[] { '>' }).ToList();
+								foreach (var wpis in wpisy)
 								{
-									if (doDodania.IsPrzelew(_id))
+									if (doDodania.IsPrzelew(wpis))
 									{
 										// Each accepted entry is copied into its own object, so
 										// rows never share the reused doDodania.
-										TransferDocument doDodania1 = new TransferDocument();
-										doDodania1.CopyFrom(doDodania);
-										doDodania1.rachNadawcy = CryptoApi.FormatAccountNumber(doDodania1.rachNadawcy);
-										prCollection.Add(doDodania1);
+										TransferDocument kopia = new TransferDocument();
+										kopia.CopyFrom(doDodania);
+										kopia.rachNadawcy = CryptoApi.FormatAccountNumber(kopia.rachNadawcy);
+										prCollection.Add(kopia);
 
 										// These totals are replaced by ZlicZaznaczone when
 										// ShowResults runs at the end.
@@ -687,11 +687,11 @@ namespace App.Signing
 		{
 			// The dialog reads the chosen transfer from this shared field.
 			SignerApp.m_przelew = ((Button)sender).Tag as TransferDocument;
-			DialogWindow window1 = new DialogWindow();
+			DialogWindow okno = new DialogWindow();
 			var win = System.Windows.Window.GetWindow(this);
 
-			window1.Owner = win;
-			window1.ShowDialog();
+			okno.Owner = win;
+			okno.ShowDialog();
 		}
 
     private void btn_Szukaj_Click(object sender, RoutedEventArgs e)

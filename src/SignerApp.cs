@@ -246,7 +246,7 @@ namespace App.Signing
 
         public static bool SignAsyncWithProfile(Profil picked, int typOperacji, string textDataToSign, CompletedHandler odpowiedz)
         {
-            bool cikawe = false;
+            bool wyslano = false;
 
             UpdateIdleTimeout();
 
@@ -260,16 +260,16 @@ namespace App.Signing
                 cl.proxCompleted += new EventHandler<proxCompletedEventArgs>(odpowiedz.Invoke);
                 cl.proxAsync(m_udid + "/" + picked.Uid, picked.Code, m_sesja, typOperacji, textDataToSign);
                 AppConfig.LogDebug("Po wysłaniu zapytania.");
-                cikawe = true;
+                wyslano = true;
             }
             catch (Exception e)
             {
                 AppConfig.LogError("Błąd: " + e.Message);
             }
-            return cikawe;
+            return wyslano;
         }
 
-        public static bool SignSync(int magic1, string textToSign, out string Status, out string Komunikat)
+        public static bool SignSync(int typOperacji, string textToSign, out string Status, out string Komunikat)
         {
             bool result = false;
             int iStatus = -77777;
@@ -291,7 +291,7 @@ namespace App.Signing
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);
 
-                cl.prox(m_udid + "/" + CurrentProfile.Uid, CurrentProfile.Code, m_sesja, magic1, textToSign,
+                cl.prox(m_udid + "/" + CurrentProfile.Uid, CurrentProfile.Code, m_sesja, typOperacji, textToSign,
                     out iStatus,
                     out Status,
                     out Komunikat,
@@ -319,8 +319,8 @@ namespace App.Signing
 
         private string GetDiskSerialId()
         {
-            string cpu = "";
-            string cpu2 = "";
+            string numerDysku = "";
+            string numerBezKresek = "";
             string wynik;
 
             try
@@ -334,16 +334,16 @@ namespace App.Signing
                 {
                     while (results.MoveNext())
                     {
-                        cpu = ((ManagementObject)results.Current)["SerialNumber"].ToString().Trim();
+                        numerDysku = ((ManagementObject)results.Current)["SerialNumber"].ToString().Trim();
                     }
                 }
 
-                if (cpu.Length < 40 || cpu.Substring(0, 5) == "00000")
+                if (numerDysku.Length < 40 || numerDysku.Substring(0, 5) == "00000")
                 {
                     string temp = "";
-                    ManagementObjectSearcher moReset = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive");
+                    ManagementObjectSearcher moDyski = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive");
                     int how = 0;
-                    using (var enuResults = moReset.Get().GetEnumerator())
+                    using (var enuResults = moDyski.Get().GetEnumerator())
                     {
                         while (enuResults.MoveNext())
                         {
@@ -359,7 +359,7 @@ namespace App.Signing
                             how = how + 1;
                         }
                     }
-                    cpu = temp + cpu;
+                    numerDysku = temp + numerDysku;
                 }
             }
             catch (Exception em)
@@ -367,12 +367,12 @@ namespace App.Signing
                 Trace.WriteLine(string.Concat("Błąd: ", em.Message, em.StackTrace));
             }
 
-            wynik = cpu.Replace(" ", "").Trim();
-            cpu2 = wynik.Replace("-", "").Replace(" ", "").Trim();
-            if (cpu2.Length < 33)
+            wynik = numerDysku.Replace(" ", "").Trim();
+            numerBezKresek = wynik.Replace("-", "").Replace(" ", "").Trim();
+            if (numerBezKresek.Length < 33)
             {
                 AppConfig.LogError("Oryginalny UID: " + wynik);
-                wynik = "ZLY-UID-" + cpu2;
+                wynik = "ZLY-UID-" + numerBezKresek;
             }
 
             return wynik;

@@ -23,11 +23,11 @@ namespace App.Signing
         }
 
         /// <summary>
-        /// Blocks the calling thread for klop seconds; zero or negative values return at once.
+        /// Blocks the calling thread for sekundy seconds; zero or negative values return at once.
         /// </summary>
-        private void Wait(int klop)
+        private void Wait(int sekundy)
         {
-            for (uint i = 0; i < klop; i++)
+            for (uint i = 0; i < sekundy; i++)
                 System.Threading.Thread.Sleep(1000);
         }
 
