@@ -19,7 +19,7 @@ namespace App.Signing
         private string modifiedBy;
         private PropertyChangedEventHandler propertyChanged;
         /// <summary>
-        /// Parameterless construction runs the partial-class initializer so a new entry starts from
+        /// Parameterless construction runs Clear so a new entry starts from
         /// its defaults.
         /// </summary>
         public AccountEntry()

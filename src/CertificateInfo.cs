@@ -9,7 +9,7 @@ namespace App.Signing
         private string secondarySerialNumber;
         private bool isForeign;
         /// <summary>
-        /// Parameterless construction runs the partial-class initializer so a new instance starts
+        /// Parameterless construction runs Clear so a new instance starts
         /// from its defaults.
         /// </summary>
         public CertificateInfo()

@@ -9,7 +9,7 @@ namespace App.Signing
         private int contractorCount;
         private int unitId;
         /// <summary>
-        /// Parameterless construction runs the partial-class initializer so a new unit starts from
+        /// Parameterless construction runs Clear so a new unit starts from
         /// its defaults.
         /// </summary>
         public OrganizationUnit()

@@ -13,7 +13,7 @@ namespace App.Signing
         private string date;
         private bool confirmed;
         /// <summary>
-        /// Parameterless construction runs the partial-class initializer so a new request starts
+        /// Parameterless construction runs Wyczysc so a new request starts
         /// from its defaults.
         /// </summary>
         public SigningRequest()

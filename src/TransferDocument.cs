@@ -40,7 +40,7 @@ namespace App.Signing
         private bool accepted;
         private PropertyChangedEventHandler propertyChanged;
         /// <summary>
-        /// Parameterless construction runs the partial-class initializer so a new document starts
+        /// Parameterless construction runs RaZeruj so a new document starts
         /// from its defaults.
         /// </summary>
         public TransferDocument()
